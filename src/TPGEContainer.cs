@@ -1922,7 +1922,7 @@ namespace TPGEContainers
 
                     SqlCommand myCommand = new SqlCommand(sqlCommand, cnn) { Connection = cnn, CommandType = CommandType.Text };
 
-                    value = (long)myCommand.ExecuteScalar();
+                    value = Convert.ToInt64(myCommand.ExecuteScalar());
 
                 }
             }

@@ -1,0 +1,1 @@
+-- Database TPGE_Cal: the test set's calibration (PostgreSQL dialect, schema dbo).
