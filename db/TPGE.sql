@@ -26,3 +26,312 @@ $$;
 CREATE FUNCTION setMSAddressHexFormat("on" int) RETURNS void LANGUAGE sql AS $$
     SELECT sp_SetSessionVarInitValue('msaddresshexformat', "on")
 $$;
+
+-- Bit helpers. Bits are numbered from 1, bit 1 the most significant bit of byte 0 (Annex 10 numbering).
+CREATE FUNCTION bin2bits(b bytea) RETURNS varbit LANGUAGE sql IMMUTABLE AS $$
+    SELECT ('x' || encode(b, 'hex'))::varbit
+$$;
+
+CREATE FUNCTION bits2bin(v varbit) RETURNS bytea LANGUAGE sql IMMUTABLE AS $$
+    SELECT decode(coalesce(string_agg(lpad(to_hex(substring(v FROM i * 8 + 1 FOR 8)::bit(8)::int), 2, '0'), '' ORDER BY i), ''), 'hex')
+    FROM generate_series(0, (length(v) + 7) / 8 - 1) AS i
+$$;
+
+-- The unsigned value of bits startBit .. startBit + maxBits - 1.
+CREATE FUNCTION bitsValue(b bytea, startBit int, maxBits int) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$
+    SELECT lpad(substring(bin2bits(b) FROM startBit FOR maxBits)::text, 64, '0')::bit(64)::bigint
+$$;
+
+-- b with bits startBit .. startBit + maxBits - 1 replaced by val.
+CREATE FUNCTION putBits(b bytea, startBit int, maxBits int, val bigint) RETURNS bytea LANGUAGE sql IMMUTABLE AS $$
+    SELECT bits2bin(overlay(bin2bits(b) PLACING right(val::bit(64)::text, maxBits)::varbit FROM startBit FOR maxBits))
+$$;
+
+-- A frame of lengthBits zero bits with each value put at its start bit.
+CREATE FUNCTION bitsOf(lengthBits int, startBits int[], maxBits int[], vals bigint[]) RETURNS bytea LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    b bytea := decode(repeat('00', lengthBits / 8), 'hex');
+BEGIN
+    FOR i IN 1 .. coalesce(array_length(startBits, 1), 0) LOOP
+        b := putBits(b, startBits[i], maxBits[i], vals[i]);
+    END LOOP;
+    RETURN b;
+END
+$$;
+
+-- Upper-case hexadecimal of the first length bits.
+CREATE FUNCTION util_varbinToHexstr(bin bytea, length int) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+    SELECT upper(substr(encode(bin, 'hex'), 1, (length + 3) / 4))
+$$;
+
+-- Frame types: DFn is n, UFn is 32 + n, UAT is 64.
+CREATE TABLE bin_frameTypes (
+    typeId int PRIMARY KEY,
+    typeName varchar(20) NOT NULL,
+    uplink int NOT NULL
+);
+INSERT INTO bin_frameTypes (typeId, typeName, uplink)
+    SELECT n, 'DF' || n, 0 FROM unnest(ARRAY[0, 4, 5, 11, 16, 17, 18, 19, 20, 21, 24]) AS n
+    UNION ALL SELECT 32 + n, 'UF' || n, 1 FROM unnest(ARRAY[0, 4, 5, 11, 16, 20, 21, 24]) AS n
+    UNION ALL SELECT 64, 'UAT', 0;
+
+CREATE TABLE filterGroups (
+    GroupId int PRIMARY KEY,
+    Name varchar(50) NOT NULL,
+    IsFFS int NOT NULL,
+    IsXPDR int NOT NULL,
+    Active int NOT NULL
+);
+INSERT INTO filterGroups (GroupId, Name, IsFFS, IsXPDR, Active) VALUES
+    (1, 'Mode S Replies', 0, 1, 1),
+    (2, 'Extended Squitters', 0, 1, 1),
+    (3, 'Comm-B Registers', 0, 1, 0),
+    (4, 'Uplink Interrogations', 1, 0, 1),
+    (5, 'ACAS Messages', 1, 0, 1),
+    (6, 'UAT', 0, 0, 1);
+
+-- A frame belongs to the mask whose frame AND mask = pattern, the one with most mask bits winning.
+CREATE TABLE binMask (
+    maskId int PRIMARY KEY,
+    MaskName varchar(100) NOT NULL,
+    mask bytea NOT NULL,
+    pattern bytea NOT NULL,
+    length int NOT NULL,
+    type int NOT NULL REFERENCES bin_frameTypes (typeId),
+    filterGroup int NOT NULL REFERENCES filterGroups (GroupId),
+    defaulttplffs int NOT NULL DEFAULT 0,
+    registernumber int NOT NULL DEFAULT 0,
+    trap int NOT NULL DEFAULT 1,
+    hilite int NOT NULL DEFAULT 0,
+    description varchar(200)
+);
+INSERT INTO binMask (maskId, MaskName, length, type, filterGroup, defaulttplffs, registernumber, description, mask, pattern)
+    SELECT id, name, len, typ, grp, dflt, reg, note,
+           bitsOf(len, starts, widths, ARRAY(SELECT (1::bigint << w) - 1 FROM unnest(widths) AS w)),
+           bitsOf(len, starts, widths, vals)
+    FROM (VALUES
+        (1, 'DF0 Short Air-Air Surveillance', 56, 0, 5, 0, 0, 'ACAS short reply to UF0', '{1}'::int[], '{5}'::int[], '{0}'::bigint[]),
+        (2, 'DF4 Surveillance Altitude Reply', 56, 4, 1, 0, 0, 'Altitude reply to UF4', '{1}', '{5}', '{4}'),
+        (3, 'DF5 Surveillance Identity Reply', 56, 5, 1, 0, 0, 'Identity reply to UF5', '{1}', '{5}', '{5}'),
+        (4, 'DF16 Reply Long Air-Air Surveillance', 112, 16, 5, 0, 0, 'ACAS long reply to UF16', '{1}', '{5}', '{16}'),
+        (5, 'DF11 All-Call Reply', 56, 11, 1, 11, 0, 'All-call reply or acquisition squitter', '{1}', '{5}', '{11}'),
+        (6, 'DF17 Extended Squitter', 112, 17, 2, 0, 0, 'ADS-B extended squitter', '{1}', '{5}', '{17}'),
+        (7, 'DF17 Aircraft Identification', 112, 17, 2, 17, 0, 'ADS-B identification and category, TC 4', '{1,33}', '{5,5}', '{17,4}'),
+        (8, 'DF17 Airborne Position', 112, 17, 2, 17, 0, 'ADS-B airborne position, barometric altitude, TC 11', '{1,33}', '{5,5}', '{17,11}'),
+        (9, 'DF17 Airborne Velocity', 112, 17, 2, 17, 0, 'ADS-B airborne velocity over ground, TC 19', '{1,33,38}', '{5,5,3}', '{17,19,1}'),
+        (10, 'DF18 Extended Squitter Non-Transponder', 112, 18, 2, 0, 0, 'Extended squitter from a non-transponder device', '{1}', '{5}', '{18}'),
+        (11, 'DF20', 112, 20, 3, 0, 0, 'Comm-B altitude reply', '{1}', '{5}', '{20}'),
+        (12, 'DF21', 112, 21, 3, 0, 0, 'Comm-B identity reply', '{1}', '{5}', '{21}'),
+        (13, 'DF20 BDS 1,0 Data Link Capability', 112, 20, 3, 20, 16, 'Comm-B register 1,0', '{1,33}', '{5,8}', '{20,16}'),
+        (14, 'DF20 BDS 2,0 Aircraft Identification', 112, 20, 3, 20, 32, 'Comm-B register 2,0', '{1,33}', '{5,8}', '{20,32}'),
+        (15, 'UF0 Short Air-Air Surveillance', 56, 32, 4, 0, 0, 'ACAS short interrogation', '{1}', '{5}', '{0}'),
+        (16, 'UF4 Surveillance Altitude Request', 56, 36, 4, 0, 0, 'Altitude interrogation', '{1}', '{5}', '{4}'),
+        (17, 'UF5 Surveillance Identity Request', 56, 37, 4, 0, 0, 'Identity interrogation', '{1}', '{5}', '{5}'),
+        (18, 'UF11 Mode S Only All-Call', 56, 43, 4, 0, 0, 'All-call interrogation', '{1}', '{5}', '{11}'),
+        (19, 'UF16 Broadcast RA', 112, 48, 5, 0, 0, 'ACAS resolution advisory broadcast, UDS 3,2', '{1,33}', '{5,8}', '{16,50}'),
+        (20, 'UF16 ACAS Coordination', 112, 48, 5, 0, 0, 'ACAS coordination interrogation, UDS 3,0', '{1,33}', '{5,8}', '{16,48}'),
+        (21, 'UF20 Ground Station Comm-A', 112, 52, 4, 0, 0, 'Comm-A altitude interrogation', '{1}', '{5}', '{20}'),
+        (22, 'UAT Basic ADS-B Payload', 144, 64, 6, 0, 0, 'UAT basic ADS-B message, payload type 0', '{1}', '{5}', '{0}')
+    ) AS m (id, name, len, typ, grp, dflt, reg, note, starts, widths, vals);
+
+-- Descriptive values of coded fields.
+CREATE TABLE CodeDescriptiveValues (
+    codingId int NOT NULL,
+    Version int NOT NULL,
+    code int NOT NULL,
+    string varchar(60) NOT NULL,
+    PRIMARY KEY (codingId, Version, code)
+);
+INSERT INTO CodeDescriptiveValues (codingId, Version, code, string) VALUES
+    (1, 0, 0, 'No alert, no SPI, airborne'), (1, 0, 1, 'No alert, no SPI, on the ground'),
+    (1, 0, 2, 'Alert, no SPI, airborne'), (1, 0, 3, 'Alert, no SPI, on the ground'),
+    (1, 0, 4, 'Alert, SPI'), (1, 0, 5, 'No alert, SPI'), (1, 0, 6, 'Reserved'), (1, 0, 7, 'Not assigned'),
+    (2, 0, 0, 'Level 1'), (2, 0, 1, 'Reserved 1'), (2, 0, 2, 'Reserved 2'), (2, 0, 3, 'Reserved 3'),
+    (2, 0, 4, 'Level 2+, on the ground'), (2, 0, 5, 'Level 2+, airborne'),
+    (2, 0, 6, 'Level 2+, on the ground or airborne'), (2, 0, 7, 'DR not 0 or FS 2 to 5'),
+    (4, 0, 0, 'No condition'), (4, 0, 1, 'Permanent alert'), (4, 0, 2, 'Temporary alert'), (4, 0, 3, 'SPI'),
+    (5, 0, 0, 'Airborne'), (5, 0, 1, 'On the ground');
+INSERT INTO CodeDescriptiveValues (codingId, Version, code, string)
+    SELECT 3, 0, c, chr(64 + c) FROM generate_series(1, 26) AS c
+    UNION ALL SELECT 3, 0, 32, ' '
+    UNION ALL SELECT 3, 0, c, chr(c) FROM generate_series(48, 57) AS c;
+
+-- The fields of each mask. Format: DEC (raw x LSB to Precision decimals), HEX, ALT (altitude code),
+-- ID (identity code), LAT / LON (CPR position); CodingID set: the descriptive value of the code.
+CREATE TABLE binMaskFields (
+    FieldID serial PRIMARY KEY,
+    maskId int NOT NULL REFERENCES binMask (maskId),
+    FieldName varchar(30) NOT NULL,
+    Unit varchar(10) NOT NULL DEFAULT '',
+    StartBit int NOT NULL,
+    MaxBits int NOT NULL,
+    Format varchar(10) NOT NULL DEFAULT 'DEC',
+    LSB float8 NOT NULL DEFAULT 1,
+    Note varchar(100) NOT NULL DEFAULT '',
+    Low float8,
+    High float8,
+    Precision int NOT NULL DEFAULT 0,
+    CodingID int,
+    Editable int NOT NULL DEFAULT 1,
+    Visible int NOT NULL DEFAULT 1,
+    IncludeInvalid int NOT NULL DEFAULT 0
+);
+INSERT INTO binMaskFields (maskId, FieldName, StartBit, MaxBits, Note)
+    SELECT maskId, CASE WHEN type < 32 THEN 'DF' ELSE 'UF' END, 1, 5, 'Format number' FROM binMask WHERE type < 64;
+INSERT INTO binMaskFields (maskId, FieldName, StartBit, MaxBits, Format, Note)
+    SELECT maskId, CASE WHEN type IN (11, 17, 18) THEN 'PI' ELSE 'AP' END, length - 23, 24, 'HEX', 'Parity' FROM binMask WHERE type < 64;
+INSERT INTO binMaskFields (maskId, FieldName, StartBit, MaxBits, CodingID, Note)
+    SELECT maskId, 'FS', 6, 3, 1, 'Flight status' FROM binMask WHERE maskId IN (2, 3, 11, 12, 13, 14)
+    UNION ALL SELECT maskId, 'DR', 9, 5, NULL, 'Downlink request' FROM binMask WHERE maskId IN (2, 3, 11, 12, 13, 14)
+    UNION ALL SELECT maskId, 'UM', 14, 6, NULL, 'Utility message' FROM binMask WHERE maskId IN (2, 3, 11, 12, 13, 14)
+    UNION ALL SELECT maskId, 'CA', 6, 3, 2, 'Capability' FROM binMask WHERE maskId IN (5, 6, 7, 8, 9)
+    UNION ALL SELECT maskId, 'TC', 33, 5, NULL, 'Type code' FROM binMask WHERE maskId IN (7, 8, 9)
+    UNION ALL SELECT maskId, 'VS', 6, 1, 5, 'Vertical status' FROM binMask WHERE maskId IN (1, 4)
+    UNION ALL SELECT maskId, 'SL', 9, 3, NULL, 'Sensitivity level' FROM binMask WHERE maskId IN (1, 4)
+    UNION ALL SELECT maskId, 'RI', 14, 4, NULL, 'Reply information' FROM binMask WHERE maskId IN (1, 4)
+    UNION ALL SELECT maskId, 'RL', 9, 1, NULL, 'Reply length' FROM binMask WHERE maskId IN (15, 19, 20)
+    UNION ALL SELECT maskId, 'AQ', 14, 1, NULL, 'Acquisition' FROM binMask WHERE maskId IN (15, 19, 20)
+    UNION ALL SELECT maskId, 'PC', 6, 3, NULL, 'Protocol' FROM binMask WHERE maskId IN (16, 17, 21)
+    UNION ALL SELECT maskId, 'RR', 9, 5, NULL, 'Reply request' FROM binMask WHERE maskId IN (16, 17, 21)
+    UNION ALL SELECT maskId, 'DI', 14, 3, NULL, 'Designator' FROM binMask WHERE maskId IN (16, 17, 21);
+INSERT INTO binMaskFields (maskId, FieldName, StartBit, MaxBits, Format, Unit, Note)
+    SELECT maskId, 'AC', 20, 13, 'ALT', 'ft', 'Altitude code' FROM binMask WHERE maskId IN (1, 2, 4, 11, 13, 14)
+    UNION ALL SELECT maskId, 'ID', 20, 13, 'ID', '', 'Identity code' FROM binMask WHERE maskId IN (3, 12)
+    UNION ALL SELECT maskId, 'AA', 9, 24, 'HEX', '', 'Address announced' FROM binMask WHERE maskId IN (5, 6, 7, 8, 9, 10)
+    UNION ALL SELECT maskId, 'BDS', 33, 8, 'HEX', '', 'Register' FROM binMask WHERE maskId IN (13, 14)
+    UNION ALL SELECT maskId, 'UDS', 33, 8, 'HEX', '', 'Uplink data selector' FROM binMask WHERE maskId IN (19, 20)
+    UNION ALL SELECT maskId, 'C' || i, 41 + 6 * (i - 1), 6, 'DEC', '', 'Character' FROM binMask, generate_series(1, 8) AS i WHERE maskId IN (7, 14);
+UPDATE binMaskFields SET CodingID = 3 WHERE FieldName LIKE 'C_' AND MaxBits = 6;
+INSERT INTO binMaskFields (maskId, FieldName, Unit, StartBit, MaxBits, Format, LSB, Low, High, Precision, IncludeInvalid, Note) VALUES
+    (1, 'CC', '', 7, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Cross-link capability'),
+    (4, 'MV', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'ACAS message'),
+    (6, 'ME', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Extended squitter message'),
+    (7, 'CAT', '', 38, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Emitter category'),
+    (8, 'SS', '', 38, 2, 'DEC', 1, NULL, NULL, 0, 0, 'Surveillance status'),
+    (8, 'SAF', '', 40, 1, 'DEC', 1, NULL, NULL, 0, 0, 'NIC supplement B'),
+    (8, 'ALT', 'ft', 41, 12, 'ALT', 1, NULL, NULL, 0, 0, 'Barometric altitude'),
+    (8, 'T', '', 53, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Time'),
+    (8, 'F', '', 54, 1, 'DEC', 1, NULL, NULL, 0, 0, 'CPR format, 1 odd'),
+    (8, 'LAT', 'deg', 55, 17, 'LAT', 1, NULL, NULL, 5, 0, 'CPR latitude'),
+    (8, 'LON', 'deg', 72, 17, 'LON', 1, NULL, NULL, 5, 0, 'CPR longitude'),
+    (9, 'ST', '', 38, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Subtype'),
+    (9, 'IC', '', 41, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Intent change'),
+    (9, 'NUC', '', 43, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Velocity uncertainty'),
+    (9, 'DEW', '', 46, 1, 'DEC', 1, NULL, NULL, 0, 0, 'East-west direction, 1 west'),
+    (9, 'VEW', 'kt', 47, 10, 'DEC', 1, 0, 1000, 0, 1, 'East-west velocity + 1'),
+    (9, 'DNS', '', 57, 1, 'DEC', 1, NULL, NULL, 0, 0, 'North-south direction, 1 south'),
+    (9, 'VNS', 'kt', 58, 10, 'DEC', 1, 0, 1000, 0, 1, 'North-south velocity + 1'),
+    (9, 'SVR', '', 69, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Vertical rate sign, 1 down'),
+    (9, 'VR', 'ft/min', 70, 9, 'DEC', 64, NULL, NULL, 0, 0, 'Vertical rate + 64'),
+    (9, 'DIF', 'ft', 82, 7, 'DEC', 25, NULL, NULL, 0, 0, 'Difference from barometric altitude + 25'),
+    (10, 'CF', '', 6, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Control field'),
+    (10, 'ME', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Extended squitter message'),
+    (11, 'MB', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Comm-B message'),
+    (12, 'MB', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Comm-B message'),
+    (13, 'CONT', '', 41, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Continuation'),
+    (13, 'OVC', '', 47, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Overlay command capability'),
+    (13, 'ACAS', '', 48, 1, 'DEC', 1, NULL, NULL, 0, 0, 'ACAS operating'),
+    (13, 'SUBNET', '', 49, 7, 'DEC', 1, NULL, NULL, 0, 0, 'Mode S subnetwork version'),
+    (15, 'DS', '', 15, 8, 'HEX', 1, NULL, NULL, 0, 0, 'Data selector'),
+    (16, 'SD', '', 17, 16, 'HEX', 1, NULL, NULL, 0, 0, 'Special designator'),
+    (17, 'SD', '', 17, 16, 'HEX', 1, NULL, NULL, 0, 0, 'Special designator'),
+    (18, 'PR', '', 6, 4, 'DEC', 1, NULL, NULL, 0, 0, 'Probability of reply'),
+    (18, 'IC', '', 10, 4, 'DEC', 1, NULL, NULL, 0, 0, 'Interrogator code'),
+    (18, 'CL', '', 14, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Code label'),
+    (19, 'ARA', '', 41, 14, 'HEX', 1, NULL, NULL, 0, 0, 'Active resolution advisories'),
+    (19, 'RAC', '', 55, 4, 'HEX', 1, NULL, NULL, 0, 0, 'RA complements'),
+    (19, 'RAT', '', 59, 1, 'DEC', 1, NULL, NULL, 0, 0, 'RA terminated'),
+    (19, 'MTE', '', 60, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Multiple threat encounter'),
+    (19, 'TID', '', 63, 26, 'HEX', 1, NULL, NULL, 0, 0, 'Threat identity'),
+    (20, 'MTB', '', 42, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Multiple threat bit'),
+    (20, 'CVC', '', 43, 2, 'DEC', 1, NULL, NULL, 0, 0, 'Cancel vertical resolution advisory complement'),
+    (20, 'VRC', '', 45, 2, 'DEC', 1, NULL, NULL, 0, 0, 'Vertical resolution advisory complement'),
+    (20, 'CHC', '', 47, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Cancel horizontal resolution advisory complement'),
+    (20, 'HMD', '', 50, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Horizontal resolution advisory complement'),
+    (20, 'HSB', '', 55, 5, 'DEC', 1, NULL, NULL, 0, 0, 'Horizontal sense bits'),
+    (20, 'VSB', '', 61, 4, 'DEC', 1, NULL, NULL, 0, 0, 'Vertical sense bits'),
+    (20, 'MID', '', 65, 24, 'HEX', 1, NULL, NULL, 0, 0, 'Mode S address of the interrogator'),
+    (21, 'SD', '', 17, 16, 'HEX', 1, NULL, NULL, 0, 0, 'Special designator'),
+    (21, 'MA', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Comm-A message'),
+    (22, 'PTC', '', 1, 5, 'DEC', 1, NULL, NULL, 0, 0, 'Payload type code'),
+    (22, 'AQ', '', 6, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Address qualifier'),
+    (22, 'ADDR', '', 9, 24, 'HEX', 1, NULL, NULL, 0, 0, 'Address'),
+    (22, 'LAT', 'deg', 33, 23, 'DEC', 360.0 / 16777216, 0, 90, 5, 1, 'Latitude'),
+    (22, 'LON', 'deg', 56, 24, 'DEC', 360.0 / 16777216, NULL, NULL, 5, 0, 'Longitude, east of 0'),
+    (22, 'ALTT', '', 80, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Altitude type, 1 geometric'),
+    (22, 'ALT', 'ft', 81, 12, 'DEC', 25, NULL, NULL, 0, 0, 'Altitude in 25 ft steps'),
+    (22, 'NIC', '', 93, 4, 'DEC', 1, NULL, NULL, 0, 0, 'Navigation integrity category');
+
+-- The most specific mask of a frame: most mask bits, then downlink before uplink, then lowest maskId.
+CREATE FUNCTION maskIdOf(frame bytea, uplinkOnly int DEFAULT NULL) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT m.maskId
+    FROM binMask m JOIN bin_frameTypes t ON t.typeId = m.type
+    WHERE octet_length(m.mask) = octet_length(frame)
+      AND bin2bits(frame) & bin2bits(m.mask) = bin2bits(m.pattern)
+      AND (uplinkOnly IS NULL OR t.uplink = uplinkOnly)
+    ORDER BY bit_count(m.mask) DESC, t.uplink, m.maskId
+    LIMIT 1
+$$;
+
+CREATE FUNCTION sp_getMaskID(frame bytea) RETURNS TABLE (maskId int, MaskName varchar) LANGUAGE sql STABLE AS $$
+    SELECT m.maskId, m.MaskName FROM binMask m WHERE m.maskId = maskIdOf(frame)
+$$;
+
+-- DF_UF: 0 a downlink frame, 1 an uplink frame.
+CREATE FUNCTION sp_getFrameDescription(rawFrame bytea, DF_UF int) RETURNS TABLE (maskId int, MaskName varchar, description varchar) LANGUAGE sql STABLE AS $$
+    SELECT m.maskId, m.MaskName, m.description FROM binMask m WHERE m.maskId = maskIdOf(rawFrame, DF_UF)
+$$;
+
+CREATE FUNCTION getDescriptiveValues(codingId int, version int) RETURNS TABLE (code int, string varchar) LANGUAGE sql STABLE AS $$
+    SELECT v.code, v.string FROM CodeDescriptiveValues v
+    WHERE v.codingId = getDescriptiveValues.codingId AND v.Version = getDescriptiveValues.version
+    ORDER BY v.code
+$$;
+
+-- Trap (keep received frames of the mask) and highlight (show them in colour hilite).
+CREATE VIEW viewMasksTrapped AS
+    SELECT maskId, MaskName, filterGroup FROM binMask WHERE trap = 1 ORDER BY maskId;
+
+CREATE VIEW viewMasksHilited AS
+    SELECT maskId, MaskName, filterGroup, hilite FROM binMask WHERE hilite <> 0 ORDER BY maskId;
+
+CREATE VIEW viewFilterGroups AS
+    SELECT GroupId, Name, IsFFS, IsXPDR, Active FROM filterGroups ORDER BY GroupId;
+
+CREATE FUNCTION trap_view_function(groupId int) RETURNS TABLE (maskId int, MaskName varchar, trap int) LANGUAGE sql STABLE AS $$
+    SELECT m.maskId, m.MaskName, m.trap FROM binMask m WHERE m.filterGroup = groupId ORDER BY m.maskId
+$$;
+
+CREATE FUNCTION hilite_view_function(groupId int) RETURNS TABLE (maskId int, MaskName varchar, hilite int) LANGUAGE sql STABLE AS $$
+    SELECT m.maskId, m.MaskName, m.hilite FROM binMask m WHERE m.filterGroup = groupId ORDER BY m.maskId
+$$;
+
+CREATE FUNCTION allTraps(trap int) RETURNS void LANGUAGE sql AS $$
+    UPDATE binMask SET trap = allTraps.trap
+$$;
+
+CREATE FUNCTION allHilites(hilite int) RETURNS void LANGUAGE sql AS $$
+    UPDATE binMask SET hilite = allHilites.hilite
+$$;
+
+CREATE FUNCTION sp_SetMaskTrap(pTrap int, pMaskID int) RETURNS void LANGUAGE sql AS $$
+    UPDATE binMask SET trap = pTrap WHERE maskId = pMaskID
+$$;
+
+CREATE FUNCTION sp_SetMaskHiLite(pHiLite int, pMaskID int) RETURNS void LANGUAGE sql AS $$
+    UPDATE binMask SET hilite = pHiLite WHERE maskId = pMaskID
+$$;
+
+-- The receiver's filter: with maskOn a frame is kept only when frame AND filterMask equals
+-- filterPattern AND filterMask (patternOn) or zero (patternOn off).
+CREATE TABLE receiverFilter (
+    maskOn int NOT NULL,
+    filterMask bytea,
+    patternOn int NOT NULL,
+    filterPattern bytea
+);
+INSERT INTO receiverFilter (maskOn, filterMask, patternOn, filterPattern) VALUES (0, NULL, 0, NULL);
+
+CREATE FUNCTION sp_SetMaskPattern(mask bytea, maskOnOff int, pattern bytea, patternOnOff int) RETURNS void LANGUAGE sql AS $$
+    UPDATE receiverFilter SET maskOn = maskOnOff, filterMask = mask, patternOn = patternOnOff, filterPattern = pattern
+$$;
