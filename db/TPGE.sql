@@ -335,3 +335,209 @@ INSERT INTO receiverFilter (maskOn, filterMask, patternOn, filterPattern) VALUES
 CREATE FUNCTION sp_SetMaskPattern(mask bytea, maskOnOff int, pattern bytea, patternOnOff int) RETURNS void LANGUAGE sql AS $$
     UPDATE receiverFilter SET maskOn = maskOnOff, filterMask = mask, patternOn = patternOnOff, filterPattern = pattern
 $$;
+
+-- Received Mode S frames: an AddRcvdSquitter record is byte 0 the antenna, then the 7- or 14-byte frame.
+CREATE FUNCTION nowMs() RETURNS bigint LANGUAGE sql VOLATILE AS $$
+    SELECT (extract(epoch FROM clock_timestamp()) * 1000)::bigint
+$$;
+
+CREATE FUNCTION sessionInt(name text) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT intValue FROM sessionVariables WHERE varName = name
+$$;
+
+-- The first n bytes of b, zero-padded, as bits.
+CREATE FUNCTION fitBits(b bytea, n int) RETURNS varbit LANGUAGE sql IMMUTABLE AS $$
+    SELECT bin2bits(substring(b || decode(repeat('00', n), 'hex') FROM 1 FOR n))
+$$;
+
+CREATE TABLE RcvdSquitters (
+    SquitterID serial PRIMARY KEY,
+    ms bigint NOT NULL,
+    antenna int NOT NULL,
+    data bytea NOT NULL,
+    format int NOT NULL,
+    typeId int NOT NULL,
+    maskId int NOT NULL,
+    AA int NOT NULL
+);
+
+-- The last frame that getUpdRecords has shown.
+CREATE TABLE receiverShown (lastId int NOT NULL);
+INSERT INTO receiverShown (lastId) VALUES (0);
+
+CREATE FUNCTION sp_appendToRcvdSquitters(msgData bytea) RETURNS void LANGUAGE plpgsql AS $$
+DECLARE
+    frame bytea := substring(msgData FROM 2);
+    m binMask%ROWTYPE;
+    f receiverFilter%ROWTYPE;
+    n int;
+BEGIN
+    SELECT * INTO m FROM binMask WHERE maskId = maskIdOf(frame);
+    SELECT * INTO f FROM receiverFilter;
+    n := octet_length(f.filterMask);
+    IF m.maskId IS NULL OR m.trap <> 1 OR (f.maskOn = 1 AND fitBits(frame, n) & fitBits(f.filterMask, n)
+            <> CASE WHEN f.patternOn = 1 THEN fitBits(f.filterPattern, n) ELSE ~fitBits(f.filterMask, n) END & fitBits(f.filterMask, n)) THEN
+        RETURN;
+    END IF;
+    INSERT INTO RcvdSquitters (ms, antenna, data, format, typeId, maskId, AA)
+    VALUES (nowMs(), get_byte(msgData, 0), frame, bitsValue(frame, 1, 5), m.type, m.maskId,
+            CASE WHEN m.type IN (11, 17, 18) THEN bitsValue(frame, 9, 24) ELSE bitsValue(frame, octet_length(frame) * 8 - 23, 24) END);
+END
+$$;
+
+-- The nine-column listing: AA in hex when msaddresshexformat is 1, TimeStamp in ms relative to the
+-- first kept frame when relativeTime is 1, BackForeColor the mask's highlight, Size in bits.
+CREATE VIEW rcvdListing AS
+    SELECT r.SquitterID, t.typeName AS TypeName, m.MaskName,
+           CASE WHEN sessionInt('msaddresshexformat') = 1 THEN upper(lpad(to_hex(r.AA), 6, '0')) ELSE r.AA::text END AS AA,
+           r.antenna AS Antenna, upper(encode(r.data, 'hex')) AS Data,
+           r.ms - CASE WHEN sessionInt('relativeTime') = 1 THEN (SELECT min(ms) FROM RcvdSquitters) ELSE 0 END AS TimeStamp,
+           m.hilite AS BackForeColor, octet_length(r.data) * 8 AS Size, r.ms, r.typeId
+    FROM RcvdSquitters r JOIN binMask m ON m.maskId = r.maskId JOIN bin_frameTypes t ON t.typeId = r.typeId;
+
+-- The latest frame of each address and mask, newest first.
+CREATE VIEW lastReceivedStr AS
+    SELECT SquitterID, TypeName, MaskName, AA, Antenna, Data, TimeStamp, BackForeColor, Size
+    FROM rcvdListing
+    WHERE SquitterID IN (SELECT max(SquitterID) FROM RcvdSquitters GROUP BY AA, maskId)
+    ORDER BY SquitterID DESC;
+
+-- The frames since the last getUpdRecords.
+CREATE VIEW receiverUpd_view AS
+    SELECT SquitterID, TypeName, MaskName, AA, Antenna, Data, TimeStamp, BackForeColor, Size
+    FROM rcvdListing
+    WHERE SquitterID > (SELECT lastId FROM receiverShown)
+    ORDER BY SquitterID;
+
+CREATE FUNCTION getUpdRecords() RETURNS SETOF receiverUpd_view LANGUAGE plpgsql AS $$
+DECLARE
+    upto int := (SELECT max(SquitterID) FROM RcvdSquitters);
+BEGIN
+    RETURN QUERY SELECT * FROM receiverUpd_view v WHERE v.SquitterID <= upto;
+    UPDATE receiverShown SET lastId = upto WHERE upto IS NOT NULL;
+END
+$$;
+
+CREATE FUNCTION getLastRcvdFrames(cnt int, relative int, "asc" int)
+    RETURNS SETOF receiverUpd_view LANGUAGE sql STABLE AS $$
+    WITH lastFrames AS (SELECT * FROM rcvdListing ORDER BY SquitterID DESC LIMIT cnt)
+    SELECT l.SquitterID, l.TypeName, l.MaskName, l.AA, l.Antenna, l.Data,
+           l.ms - CASE WHEN relative = 1 THEN (SELECT min(ms) FROM lastFrames) ELSE 0 END, l.BackForeColor, l.Size
+    FROM lastFrames l
+    ORDER BY CASE WHEN "asc" = 1 THEN l.SquitterID ELSE -l.SquitterID END
+$$;
+
+-- The latest frame of each reply format (DF0, 4, 5, 16, 20, 21), newest first.
+CREATE FUNCTION getLastRcvdReply()
+    RETURNS SETOF receiverUpd_view LANGUAGE sql STABLE AS $$
+    SELECT SquitterID, TypeName, MaskName, AA, Antenna, Data, TimeStamp, BackForeColor, Size
+    FROM rcvdListing
+    WHERE SquitterID IN (SELECT max(SquitterID) FROM RcvdSquitters WHERE format IN (0, 4, 5, 16, 20, 21) GROUP BY format)
+    ORDER BY SquitterID DESC
+$$;
+
+CREATE VIEW HwExecParsedFrames AS
+    SELECT r.SquitterID, r.ms, r.antenna, upper(encode(r.data, 'hex')) AS data, r.maskId, m.MaskName, r.AA
+    FROM RcvdSquitters r JOIN binMask m ON m.maskId = r.maskId;
+
+-- Received UAT messages.
+CREATE TABLE UAT_receiver (
+    msgId serial PRIMARY KEY,
+    ms bigint NOT NULL,
+    data bytea NOT NULL,
+    maskId int
+);
+
+CREATE FUNCTION sp_appendToUAT_receiver(msgData bytea) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO UAT_receiver (ms, data, maskId) VALUES (nowMs(), msgData, maskIdOf(msgData))
+$$;
+
+-- Logs and counts over the received frames.
+CREATE VIEW rcvdFrames AS
+    SELECT SquitterID, maskId AS MaskId, typeId AS TypeId, AA, antenna AS Antenna, upper(encode(data, 'hex')) AS Data, ms AS timeStamp
+    FROM RcvdSquitters;
+
+-- The first frame of each type within the last t ms.
+CREATE FUNCTION getFirstOfType(t int) RETURNS SETOF rcvdFrames LANGUAGE sql STABLE AS $$
+    SELECT * FROM rcvdFrames f
+    WHERE f.SquitterID IN (SELECT min(SquitterID) FROM RcvdSquitters WHERE ms >= nowMs() - t GROUP BY typeId)
+    ORDER BY f.SquitterID
+$$;
+
+-- The first frame of mask m within the last t ms.
+CREATE FUNCTION getFirstOfTypeProc(t int, m int) RETURNS SETOF rcvdFrames LANGUAGE sql STABLE AS $$
+    SELECT * FROM rcvdFrames f WHERE f.MaskId = m AND f.timeStamp >= nowMs() - t ORDER BY f.SquitterID LIMIT 1
+$$;
+
+-- The frame after id of mask m.
+CREATE FUNCTION getOneAtATimeProc(id int, m int) RETURNS SETOF rcvdFrames LANGUAGE sql STABLE AS $$
+    SELECT * FROM rcvdFrames f WHERE f.MaskId = m AND f.SquitterID > id ORDER BY f.SquitterID LIMIT 1
+$$;
+
+-- Frames per mask within the last t ms.
+CREATE FUNCTION SquitterCountByType_Fenmenia(t bigint) RETURNS TABLE (TypeId int, MaskId int, MaskName varchar, cnt int) LANGUAGE sql STABLE AS $$
+    SELECT r.typeId, r.maskId, m.MaskName, count(*)::int
+    FROM RcvdSquitters r JOIN binMask m ON m.maskId = r.maskId
+    WHERE r.ms >= nowMs() - t
+    GROUP BY r.typeId, r.maskId, m.MaskName
+    ORDER BY r.maskId
+$$;
+
+-- The last cnt frames, of every format (squittersOnly 0) or of DF11, 17 and 18 only (1).
+CREATE FUNCTION retrieveDfUfMsgsParsed(cnt int, squittersOnly int) RETURNS SETOF rcvdFrames LANGUAGE sql STABLE AS $$
+    SELECT * FROM rcvdFrames f WHERE squittersOnly = 0 OR f.TypeId IN (11, 17, 18) ORDER BY f.SquitterID DESC LIMIT cnt
+$$;
+
+-- The frames of the last t ms, newest first.
+CREATE FUNCTION retrieveLastDfUFMsgsbyTime(t bigint) RETURNS SETOF rcvdFrames LANGUAGE sql STABLE AS $$
+    SELECT * FROM rcvdFrames f WHERE f.timeStamp >= nowMs() - t ORDER BY f.SquitterID DESC
+$$;
+
+CREATE FUNCTION countByFrameType() RETURNS TABLE (typeId int, typeName varchar, cnt int) LANGUAGE sql STABLE AS $$
+    SELECT r.typeId, t.typeName, count(*)::int
+    FROM RcvdSquitters r JOIN bin_frameTypes t ON t.typeId = r.typeId
+    GROUP BY r.typeId, t.typeName
+    ORDER BY r.typeId
+$$;
+
+CREATE FUNCTION util_GetCountByType() RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT count(DISTINCT typeId)::int FROM RcvdSquitters
+$$;
+
+CREATE TABLE UfDfExportLog (
+    SquitterID int PRIMARY KEY,
+    ms bigint NOT NULL,
+    antenna int NOT NULL,
+    data bytea NOT NULL,
+    maskId int NOT NULL,
+    AA int NOT NULL
+);
+
+-- Copies the frames after rawIdx into the export log; the last id copied, rawIdx when none.
+CREATE FUNCTION populateUfDfExportLog(rawIdx int) RETURNS int LANGUAGE sql AS $$
+    INSERT INTO UfDfExportLog (SquitterID, ms, antenna, data, maskId, AA)
+        SELECT SquitterID, ms, antenna, data, maskId, AA FROM RcvdSquitters WHERE SquitterID > rawIdx
+        ON CONFLICT (SquitterID) DO NOTHING;
+    SELECT coalesce(max(SquitterID), rawIdx) FROM RcvdSquitters WHERE SquitterID > rawIdx;
+$$;
+
+-- The Mode S frames after lastIdUfDf and the UAT messages after lastIdUat, in time order.
+CREATE FUNCTION retrieveUfDfReport(lastIdUfDf int, lastIdUat int)
+    RETURNS TABLE (source text, id int, ms bigint, data text, maskId int, MaskName varchar) LANGUAGE sql STABLE AS $$
+    SELECT * FROM (
+        SELECT 'UFDF', r.SquitterID, r.ms, upper(encode(r.data, 'hex')), r.maskId, m.MaskName
+        FROM RcvdSquitters r JOIN binMask m ON m.maskId = r.maskId WHERE r.SquitterID > lastIdUfDf
+        UNION ALL
+        SELECT 'UAT', u.msgId, u.ms, upper(encode(u.data, 'hex')), u.maskId, m.MaskName
+        FROM UAT_receiver u LEFT JOIN binMask m ON m.maskId = u.maskId WHERE u.msgId > lastIdUat
+    ) AS report (source, id, ms, data, maskId, MaskName)
+    ORDER BY 3, 1, 2
+$$;
+
+-- Empties the receive tables and the shown mark.
+CREATE FUNCTION sp_CleanReceiverTables() RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    TRUNCATE RcvdSquitters, UAT_receiver;
+    UPDATE receiverShown SET lastId = 0;
+END
+$$;
