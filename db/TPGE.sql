@@ -541,3 +541,118 @@ BEGIN
     UPDATE receiverShown SET lastId = 0;
 END
 $$;
+
+-- Annex 10 codings. The 13-bit AC and ID fields hold C1 A1 C2 A2 C4 A4 M/X B1 Q/D1 B2 D2 B4 D4 (bit 12 first);
+-- the 12-bit pulse order is A1 A2 A4 B1 B2 B4 C1 C2 C4 D1 D2 D4.
+CREATE FUNCTION bitOf(v int, n int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT (v >> n) & 1
+$$;
+
+-- Bit fromBit of v, moved to bit toBit.
+CREATE FUNCTION movedBit(v int, fromBit int, toBit int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT ((v >> fromBit) & 1) << toBit
+$$;
+
+-- Gillham code of an altitude in feet, from its 100-ft count n (-1200 ft is 0): the 500-ft Gray code
+-- D2 D4 A1 A2 A4 B1 B2 B4 and the 100-ft code C1 C2 C4, reflected in odd 500-ft bands.
+CREATE FUNCTION gillhamCode(feet int, OUT fiveHundreds int, OUT c int) LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    n int := round(feet / 100.0)::int + 12;
+    hundreds int := n % 5 + 1;
+BEGIN
+    IF n < 0 OR n > 1279 THEN
+        RETURN;
+    END IF;
+    fiveHundreds := (n / 5) # ((n / 5) >> 1);
+    IF (n / 5) % 2 = 1 THEN
+        hundreds := 6 - hundreds;
+    END IF;
+    c := (ARRAY[1, 3, 2, 6, 4])[hundreds];
+END
+$$;
+
+CREATE FUNCTION decodeAltitude_UI(code int) RETURNS text LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    gray int;
+    fiveHundreds int;
+    hundreds int;
+BEGIN
+    IF bitOf(code, 6) = 1 THEN
+        RETURN '';
+    END IF;
+    IF bitOf(code, 4) = 1 THEN
+        RETURN ((((code & 8064) >> 2) + ((code & 32) >> 1) + (code & 15)) * 25 - 1000)::text;
+    END IF;
+    gray := movedBit(code, 2, 7) + movedBit(code, 0, 6) + movedBit(code, 11, 5) + movedBit(code, 9, 4)
+          + movedBit(code, 7, 3) + movedBit(code, 5, 2) + movedBit(code, 3, 1) + movedBit(code, 1, 0);
+    fiveHundreds := gray # (gray >> 1);
+    fiveHundreds := fiveHundreds # (fiveHundreds >> 2);
+    fiveHundreds := fiveHundreds # (fiveHundreds >> 4);
+    hundreds := array_position(ARRAY[1, 3, 2, 6, 4], movedBit(code, 12, 2) + movedBit(code, 10, 1) + movedBit(code, 8, 0));
+    IF hundreds IS NULL THEN
+        RETURN '';
+    END IF;
+    IF fiveHundreds % 2 = 1 THEN
+        hundreds := 6 - hundreds;
+    END IF;
+    RETURN ((fiveHundreds * 5 + hundreds - 13) * 100)::text;
+END
+$$;
+
+-- The 13-bit AC field: 25-ft coding (state 1) or Gillham (state 0); 0 when out of range.
+CREATE FUNCTION encodeAltitude(feet int, state int) RETURNS int LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    n int;
+    g record;
+BEGIN
+    IF state = 1 THEN
+        n := round((feet + 1000) / 25.0)::int;
+        IF n < 0 OR n > 2047 THEN
+            RETURN 0;
+        END IF;
+        RETURN ((n & 2016) << 2) + ((n & 16) << 1) + (n & 15) + 16;
+    END IF;
+    g := gillhamCode(feet);
+    IF g.c IS NULL THEN
+        RETURN 0;
+    END IF;
+    RETURN movedBit(g.c, 2, 12) + movedBit(g.fiveHundreds, 5, 11) + movedBit(g.c, 1, 10) + movedBit(g.fiveHundreds, 4, 9)
+         + movedBit(g.c, 0, 8) + movedBit(g.fiveHundreds, 3, 7) + movedBit(g.fiveHundreds, 2, 5) + movedBit(g.fiveHundreds, 1, 3)
+         + movedBit(g.fiveHundreds, 7, 2) + movedBit(g.fiveHundreds, 0, 1) + movedBit(g.fiveHundreds, 6, 0);
+END
+$$;
+
+-- The Mode C reply code: the Gillham altitude in pulse order; 0 when out of range.
+CREATE FUNCTION encodeACode(feet int) RETURNS int LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    g record := gillhamCode(feet);
+BEGIN
+    IF g.c IS NULL THEN
+        RETURN 0;
+    END IF;
+    RETURN ((g.fiveHundreds & 63) << 6) + (g.c << 3) + movedBit(g.fiveHundreds, 7, 1) + movedBit(g.fiveHundreds, 6, 0);
+END
+$$;
+
+-- Sign bit over |value| / lsb + 1 (0 = no information), capped at the top: 7 bits for lsb 25, else 9 bits.
+CREATE FUNCTION encodeVerticalRate(value int, lsb int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN value < 0 THEN 1 << bits ELSE 0 END + least(round(abs(value)::numeric / lsb)::int + 1, (1 << bits) - 1)
+    FROM (SELECT CASE WHEN lsb = 25 THEN 7 ELSE 9 END AS bits) AS field
+$$;
+
+-- Where each pulse (A1 A2 A4 B1 B2 B4 C1 C2 C4 D1 D2 D4) stands: in the 13-bit ID field, or in pulse order.
+CREATE FUNCTION identBits(nbits int) RETURNS int[] LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN nbits = 13 THEN ARRAY[11, 9, 7, 5, 3, 1, 12, 10, 8, 4, 2, 0] ELSE ARRAY[11, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1, 0] END
+$$;
+
+-- The identity code as four octal digits: nbits 13 the ID field, 12 the pulse order.
+CREATE FUNCTION decodeIdent4096(value int, nbits int) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+    SELECT string_agg((movedBit(value, pos[d * 3 + 1], 0) + movedBit(value, pos[d * 3 + 2], 1) + movedBit(value, pos[d * 3 + 3], 2))::text, '' ORDER BY d)
+    FROM (SELECT identBits(nbits) AS pos) AS layout, generate_series(0, 3) AS d
+$$;
+
+-- The inverse of decodeIdent4096, from the last four octal digits.
+CREATE FUNCTION encodeIdent4096(octal text, bitCnt int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT sum(movedBit(substr(right(octal, 4), d + 1, 1)::int, b, pos[d * 3 + b + 1]))::int
+    FROM (SELECT identBits(bitCnt) AS pos) AS layout, generate_series(0, 3) AS d, generate_series(0, 2) AS b
+$$;
