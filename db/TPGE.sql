@@ -186,6 +186,7 @@ INSERT INTO binMaskFields (maskId, FieldName, StartBit, MaxBits, CodingID, Note)
     UNION ALL SELECT maskId, 'UM', 14, 6, NULL, 'Utility message' FROM binMask WHERE maskId IN (2, 3, 11, 12, 13, 14)
     UNION ALL SELECT maskId, 'CA', 6, 3, 2, 'Capability' FROM binMask WHERE maskId IN (5, 6, 7, 8, 9)
     UNION ALL SELECT maskId, 'TC', 33, 5, NULL, 'Type code' FROM binMask WHERE maskId IN (7, 8, 9)
+    UNION ALL SELECT maskId, 'SS', 38, 2, 4, 'Surveillance status' FROM binMask WHERE maskId = 8
     UNION ALL SELECT maskId, 'VS', 6, 1, 5, 'Vertical status' FROM binMask WHERE maskId IN (1, 4)
     UNION ALL SELECT maskId, 'SL', 9, 3, NULL, 'Sensitivity level' FROM binMask WHERE maskId IN (1, 4)
     UNION ALL SELECT maskId, 'RI', 14, 4, NULL, 'Reply information' FROM binMask WHERE maskId IN (1, 4)
@@ -207,7 +208,6 @@ INSERT INTO binMaskFields (maskId, FieldName, Unit, StartBit, MaxBits, Format, L
     (4, 'MV', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'ACAS message'),
     (6, 'ME', '', 33, 56, 'HEX', 1, NULL, NULL, 0, 0, 'Extended squitter message'),
     (7, 'CAT', '', 38, 3, 'DEC', 1, NULL, NULL, 0, 0, 'Emitter category'),
-    (8, 'SS', '', 38, 2, 'DEC', 1, NULL, NULL, 0, 0, 'Surveillance status'),
     (8, 'SAF', '', 40, 1, 'DEC', 1, NULL, NULL, 0, 0, 'NIC supplement B'),
     (8, 'ALT', 'ft', 41, 12, 'ALT', 1, NULL, NULL, 0, 0, 'Barometric altitude'),
     (8, 'T', '', 53, 1, 'DEC', 1, NULL, NULL, 0, 0, 'Time'),
@@ -262,13 +262,15 @@ INSERT INTO binMaskFields (maskId, FieldName, Unit, StartBit, MaxBits, Format, L
     (22, 'ALT', 'ft', 81, 12, 'DEC', 25, NULL, NULL, 0, 0, 'Altitude in 25 ft steps'),
     (22, 'NIC', '', 93, 4, 'DEC', 1, NULL, NULL, 0, 0, 'Navigation integrity category');
 
--- The most specific mask of a frame: most mask bits, then downlink before uplink, then lowest maskId.
-CREATE FUNCTION maskIdOf(frame bytea, uplinkOnly int DEFAULT NULL) RETURNS int LANGUAGE sql STABLE AS $$
+-- The most specific mask of a frame: most mask bits, then downlink before uplink, then lowest maskId;
+-- among the masks of one direction (uplinkOnly 0 or 1), or of the XPDR filter groups (xpdrOnly 1).
+CREATE FUNCTION maskIdOf(frame bytea, uplinkOnly int DEFAULT NULL, xpdrOnly int DEFAULT 0) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT m.maskId
-    FROM binMask m JOIN bin_frameTypes t ON t.typeId = m.type
+    FROM binMask m JOIN bin_frameTypes t ON t.typeId = m.type JOIN filterGroups g ON g.GroupId = m.filterGroup
     WHERE octet_length(m.mask) = octet_length(frame)
       AND bin2bits(frame) & bin2bits(m.mask) = bin2bits(m.pattern)
       AND (uplinkOnly IS NULL OR t.uplink = uplinkOnly)
+      AND (xpdrOnly = 0 OR g.IsXPDR = 1)
     ORDER BY bit_count(m.mask) DESC, t.uplink, m.maskId
     LIMIT 1
 $$;
@@ -655,4 +657,243 @@ $$;
 CREATE FUNCTION encodeIdent4096(octal text, bitCnt int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
     SELECT sum(movedBit(substr(right(octal, 4), d + 1, 1)::int, b, pos[d * 3 + b + 1]))::int
     FROM (SELECT identBits(bitCnt) AS pos) AS layout, generate_series(0, 3) AS d, generate_series(0, 2) AS b
+$$;
+
+-- CPR position (airborne, 17 bits). NL: the number of longitude zones at a latitude.
+CREATE FUNCTION cprNL(lat float8) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN lat = 0 THEN 59 WHEN abs(lat) = 87 THEN 2 WHEN abs(lat) > 87 THEN 1
+                ELSE floor(2 * pi() / acos(1 - (1 - cos(pi() / 30)) / cos(pi() / 180 * abs(lat)) ^ 2))::int END
+$$;
+
+CREATE FUNCTION cprMod(x float8, y float8) RETURNS float8 LANGUAGE sql IMMUTABLE AS $$
+    SELECT x - y * floor(x / y)
+$$;
+
+-- Global decode of an even/odd pair: this frame (format thisF) decides; no position when the two
+-- latitudes fall in different longitude zone counts.
+CREATE FUNCTION cprGlobal(thisF int, thisLat bigint, thisLon bigint, otherLat bigint, otherLon bigint, OUT lat float8, OUT lon float8)
+    LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    yz0 float8 := CASE WHEN thisF = 0 THEN thisLat ELSE otherLat END / 131072.0;
+    yz1 float8 := CASE WHEN thisF = 0 THEN otherLat ELSE thisLat END / 131072.0;
+    xz0 float8 := CASE WHEN thisF = 0 THEN thisLon ELSE otherLon END / 131072.0;
+    xz1 float8 := CASE WHEN thisF = 0 THEN otherLon ELSE thisLon END / 131072.0;
+    j float8 := floor(59 * yz0 - 60 * yz1 + 0.5);
+    rlat0 float8 := 6 * (cprMod(j, 60) + yz0);
+    rlat1 float8 := 360 / 59.0 * (cprMod(j, 59) + yz1);
+    nl int;
+BEGIN
+    rlat0 := CASE WHEN rlat0 >= 270 THEN rlat0 - 360 ELSE rlat0 END;
+    rlat1 := CASE WHEN rlat1 >= 270 THEN rlat1 - 360 ELSE rlat1 END;
+    IF cprNL(rlat0) <> cprNL(rlat1) THEN
+        RETURN;
+    END IF;
+    lat := CASE WHEN thisF = 0 THEN rlat0 ELSE rlat1 END;
+    nl := cprNL(lat);
+    lon := 360.0 / greatest(nl - thisF, 1)
+         * (cprMod(floor(xz0 * (nl - 1) - xz1 * nl + 0.5), greatest(nl - thisF, 1)) + CASE WHEN thisF = 0 THEN xz0 ELSE xz1 END);
+    lon := CASE WHEN lon >= 180 THEN lon - 360 ELSE lon END;
+END
+$$;
+
+-- The CPR values of a position in format f.
+CREATE FUNCTION cprEncode(lat float8, lon float8, f int, OUT yz bigint, OUT xz bigint) LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    dlat float8 := 360.0 / (60 - f);
+    dlon float8;
+BEGIN
+    yz := floor(131072 * cprMod(lat, dlat) / dlat + 0.5);
+    dlon := 360.0 / greatest(cprNL(dlat * (yz / 131072.0 + floor(lat / dlat))) - f, 1);
+    xz := floor(131072 * cprMod(lon, dlon) / dlon + 0.5)::bigint % 131072;
+    yz := yz % 131072;
+END
+$$;
+
+-- The fields of the frame last decoded: raw and decoded value as decoded, decodedValue as edited.
+CREATE TABLE tempDecodedFields (
+    fieldId int PRIMARY KEY,
+    maskId int NOT NULL,
+    fieldName varchar(30) NOT NULL,
+    startBit int NOT NULL,
+    rawValue bigint NOT NULL,
+    originalValue text,
+    decodedValue text,
+    valueInvalid boolean NOT NULL,
+    description text
+);
+
+-- The decoded fields as the callers lay them out: L17, and L15 (CodingID last, no Editable or Visible).
+CREATE TYPE fieldsL17 AS (FieldID int, FieldName varchar, Value text, Unit varchar, StartBit int, MaxBits int, Format varchar, LSB float8,
+    Note varchar, Low float8, High float8, Precision int, CodingID int, Editable int, Visible int, IncludeInvalid int, ValueInvalid boolean);
+CREATE TYPE fieldsL15 AS (FieldID int, FieldName varchar, Value text, Unit varchar, StartBit int, MaxBits int, Format varchar, LSB float8,
+    Note varchar, Low float8, High float8, Precision int, IncludeInvalid int, ValueInvalid boolean, CodingID int);
+
+-- Decodes data with mask pMaskId into tempDecodedFields and returns its fields (layout L17). The position
+-- fields come as latitude and longitude when the partner frame's CPR values (and format) are given.
+CREATE FUNCTION decodeMaskFields(pMaskId int, data bytea, partnerLat bigint DEFAULT NULL, partnerLon bigint DEFAULT NULL, partnerF int DEFAULT NULL)
+    RETURNS SETOF fieldsL17 LANGUAGE plpgsql AS $$
+DECLARE
+    latField binMaskFields%ROWTYPE;
+    lonField binMaskFields%ROWTYPE;
+    thisF int;
+    posLat float8;
+    posLon float8;
+BEGIN
+    SELECT * INTO latField FROM binMaskFields f WHERE f.maskId = pMaskId AND f.Format = 'LAT';
+    SELECT * INTO lonField FROM binMaskFields f WHERE f.maskId = pMaskId AND f.Format = 'LON';
+    IF partnerLat IS NOT NULL AND latField.FieldID IS NOT NULL THEN
+        thisF := bitsValue(data, latField.StartBit - 1, 1)::int;
+        IF coalesce(partnerF, 1 - thisF) <> thisF THEN
+            SELECT lat, lon INTO posLat, posLon
+            FROM cprGlobal(thisF, bitsValue(data, latField.StartBit, latField.MaxBits), bitsValue(data, lonField.StartBit, lonField.MaxBits), partnerLat, partnerLon);
+        END IF;
+    END IF;
+    DELETE FROM tempDecodedFields;
+    INSERT INTO tempDecodedFields (fieldId, maskId, fieldName, startBit, rawValue, originalValue, decodedValue, valueInvalid, description)
+        SELECT f.FieldID, f.maskId, f.FieldName, f.StartBit, d.raw, d.txt, d.txt,
+               coalesce(f.IncludeInvalid = 1 AND (d.raw * f.LSB < f.Low OR d.raw * f.LSB > f.High), false), f.Note
+        FROM binMaskFields f
+        CROSS JOIN LATERAL (SELECT bitsValue(data, f.StartBit, f.MaxBits) AS raw) AS r
+        CROSS JOIN LATERAL (SELECT r.raw, CASE
+            WHEN f.CodingID IS NOT NULL THEN coalesce((SELECT v.string FROM CodeDescriptiveValues v
+                                                       WHERE v.codingId = f.CodingID AND v.code = r.raw ORDER BY v.Version LIMIT 1), r.raw::text)
+            WHEN f.Format = 'HEX' THEN upper(lpad(to_hex(r.raw), (f.MaxBits + 3) / 4, '0'))
+            WHEN f.Format = 'ALT' THEN decodeAltitude_UI((CASE WHEN f.MaxBits = 12 THEN ((r.raw & 4032) << 1) + (r.raw & 63) ELSE r.raw END)::int)
+            WHEN f.Format = 'ID' THEN decodeIdent4096(r.raw::int, 13)
+            WHEN f.Format = 'LAT' THEN coalesce(round(posLat::numeric, f.Precision)::text, r.raw::text)
+            WHEN f.Format = 'LON' THEN coalesce(round(posLon::numeric, f.Precision)::text, r.raw::text)
+            ELSE round((r.raw * f.LSB)::numeric, f.Precision)::text END AS txt) AS d
+        WHERE f.maskId = pMaskId;
+    RETURN QUERY
+        SELECT f.FieldID, f.FieldName, t.decodedValue, f.Unit, f.StartBit, f.MaxBits, f.Format, f.LSB, f.Note, f.Low, f.High,
+               f.Precision, f.CodingID, f.Editable, f.Visible, f.IncludeInvalid, t.valueInvalid
+        FROM binMaskFields f JOIN tempDecodedFields t ON t.fieldId = f.FieldID
+        ORDER BY f.StartBit, f.FieldID;
+END
+$$;
+
+-- The same fields in layout L15.
+CREATE FUNCTION decodeL15(pMaskId int, data bytea, partnerLat bigint DEFAULT NULL, partnerLon bigint DEFAULT NULL, partnerF int DEFAULT NULL)
+    RETURNS SETOF fieldsL15 LANGUAGE sql AS $$
+    SELECT d.FieldID, d.FieldName, d.Value, d.Unit, d.StartBit, d.MaxBits, d.Format, d.LSB, d.Note, d.Low, d.High, d.Precision,
+           d.IncludeInvalid, d.ValueInvalid, d.CodingID
+    FROM decodeMaskFields(pMaskId, data, partnerLat, partnerLon, partnerF) AS d
+$$;
+
+CREATE FUNCTION decodeFrame(dataPrm bytea) RETURNS SETOF fieldsL15 LANGUAGE sql AS $$
+    SELECT * FROM decodeL15(maskIdOf(dataPrm), dataPrm)
+$$;
+
+-- As decodeFrame, among the masks of the XPDR filter groups.
+CREATE FUNCTION decodeFrameXPDR(dataPrm bytea) RETURNS SETOF fieldsL15 LANGUAGE sql AS $$
+    SELECT * FROM decodeL15(maskIdOf(dataPrm, NULL, 1), dataPrm)
+$$;
+
+-- With mask maskID, the position from the even/odd pair that dataPrm (the latest) and dataPrmref make.
+CREATE FUNCTION decodeFrameFromRaw(dataPrm bytea, dataPrmref bytea, maskID int) RETURNS SETOF fieldsL15 LANGUAGE sql AS $$
+    SELECT d.* FROM binMaskFields lat, binMaskFields lon,
+         decodeL15(lat.maskId, dataPrm, bitsValue(dataPrmref, lat.StartBit, lat.MaxBits), bitsValue(dataPrmref, lon.StartBit, lon.MaxBits),
+                   bitsValue(dataPrmref, lat.StartBit - 1, 1)::int) AS d
+    WHERE lat.maskId = decodeFrameFromRaw.maskID AND lat.Format = 'LAT' AND lon.maskId = lat.maskId AND lon.Format = 'LON'
+    UNION ALL
+    SELECT * FROM decodeL15(decodeFrameFromRaw.maskID, dataPrm)
+    WHERE NOT EXISTS (SELECT 1 FROM binMaskFields f WHERE f.maskId = decodeFrameFromRaw.maskID AND f.Format = 'LAT')
+$$;
+
+-- The fields that lie within fromBitPos .. toBitPos.
+CREATE FUNCTION decodeFrameForMaskId(maskID int, data bytea, fromBitPos int DEFAULT 1, toBitPos int DEFAULT 1000) RETURNS SETOF fieldsL17 LANGUAGE sql AS $$
+    SELECT * FROM decodeMaskFields(maskID, data) d WHERE d.StartBit >= fromBitPos AND d.StartBit + d.MaxBits - 1 <= toBitPos
+$$;
+
+-- The same, the position from this frame's CPR values and the partner's (the other format).
+CREATE FUNCTION sp_decodeFrameForMaskId(maskID int, data bytea, vlatpartner int, vlongpartner int, fromBitPos int DEFAULT 1, toBitPos int DEFAULT 1000)
+    RETURNS SETOF fieldsL17 LANGUAGE sql AS $$
+    SELECT * FROM decodeMaskFields(maskID, data, vlatpartner, vlongpartner) d WHERE d.StartBit >= fromBitPos AND d.StartBit + d.MaxBits - 1 <= toBitPos
+$$;
+
+-- The raw value of the mask's field that starts at startBit.
+CREATE FUNCTION HwExecDecodeFieldProc(maskId int, startBit int, data bytea) RETURNS TABLE (value bigint) LANGUAGE sql STABLE AS $$
+    SELECT bitsValue(data, f.StartBit, f.MaxBits) FROM binMaskFields f
+    WHERE f.maskId = HwExecDecodeFieldProc.maskId AND f.StartBit = HwExecDecodeFieldProc.startBit
+    ORDER BY f.FieldID LIMIT 1
+$$;
+
+CREATE FUNCTION sp_GetFieldValueFromData(maskId int, startBit int, data bytea) RETURNS TABLE (value bigint) LANGUAGE sql STABLE AS $$
+    SELECT * FROM HwExecDecodeFieldProc(sp_GetFieldValueFromData.maskId, sp_GetFieldValueFromData.startBit, data)
+$$;
+
+-- UAT: a stored message decoded with its payload mask; a payload mask's fields from its pattern.
+CREATE FUNCTION UATdecodeRcvdFrame(msgId int) RETURNS SETOF fieldsL15 LANGUAGE sql AS $$
+    SELECT d.* FROM UAT_receiver u, decodeL15(u.maskId, u.data) AS d WHERE u.msgId = UATdecodeRcvdFrame.msgId
+$$;
+
+CREATE FUNCTION UAT_defaults2Temp(maskID int, doSelect int) RETURNS SETOF fieldsL17 LANGUAGE plpgsql AS $$
+BEGIN
+    IF doSelect = 1 THEN
+        RETURN QUERY SELECT d.* FROM binMask m, decodeMaskFields(m.maskId, m.pattern) AS d WHERE m.maskId = UAT_defaults2Temp.maskID;
+    ELSE
+        PERFORM d.FieldID FROM binMask m, decodeMaskFields(m.maskId, m.pattern) AS d WHERE m.maskId = UAT_defaults2Temp.maskID;
+    END IF;
+END
+$$;
+
+-- Editing the decoded fields.
+CREATE FUNCTION sp_UpdateDecodedField(pFieldID int, pValue text, pValueInvalid int DEFAULT NULL, pDescription text DEFAULT NULL)
+    RETURNS void LANGUAGE sql AS $$
+    UPDATE tempDecodedFields
+    SET decodedValue = pValue, valueInvalid = coalesce(pValueInvalid <> 0, valueInvalid), description = coalesce(pDescription, description)
+    WHERE fieldId = pFieldID
+$$;
+
+CREATE FUNCTION sp_UpdateDecodedDFField(pVarName text, pValue int) RETURNS void LANGUAGE sql AS $$
+    UPDATE tempDecodedFields SET decodedValue = pValue::text WHERE fieldName = pVarName
+$$;
+
+CREATE FUNCTION sp_UpdateDecodedFieldByStartBit(pStartBit int, pValue text) RETURNS void LANGUAGE sql AS $$
+    UPDATE tempDecodedFields SET decodedValue = pValue WHERE startBit = pStartBit
+$$;
+
+-- The raw value of a field from its decoded text: the inverse of the decoding; an unedited field keeps its raw value.
+CREATE FUNCTION encodeField(f binMaskFields, t tempDecodedFields, frame bytea) RETURNS bigint LANGUAGE plpgsql STABLE AS $$
+DECLARE
+    code int;
+    cpr record;
+BEGIN
+    IF t.decodedValue IS NOT DISTINCT FROM t.originalValue THEN
+        RETURN t.rawValue;
+    ELSIF f.CodingID IS NOT NULL THEN
+        code := (SELECT v.code FROM CodeDescriptiveValues v WHERE v.codingId = f.CodingID AND v.string = t.decodedValue ORDER BY v.Version LIMIT 1);
+        IF code IS NOT NULL THEN
+            RETURN code;
+        END IF;
+    ELSIF f.Format = 'HEX' THEN
+        RETURN ('x' || lpad(t.decodedValue, 16, '0'))::bit(64)::bigint;
+    ELSIF f.Format = 'ALT' THEN
+        code := encodeAltitude(round(t.decodedValue::numeric)::int, bitOf(t.rawValue::int, 4));
+        RETURN CASE WHEN f.MaxBits = 12 THEN ((code >> 1) & 4032) + (code & 63) ELSE code END;
+    ELSIF f.Format = 'ID' THEN
+        RETURN encodeIdent4096(t.decodedValue, 13);
+    ELSIF f.Format IN ('LAT', 'LON') AND t.decodedValue LIKE '%.%' THEN
+        SELECT * INTO cpr FROM tempDecodedFields lat, tempDecodedFields lon, binMaskFields lf, binMaskFields nf,
+            cprEncode(lat.decodedValue::float8, lon.decodedValue::float8, bitsValue(frame, lf.StartBit - 1, 1)::int)
+        WHERE lat.fieldId = lf.FieldID AND lf.maskId = f.maskId AND lf.Format = 'LAT'
+          AND lon.fieldId = nf.FieldID AND nf.maskId = f.maskId AND nf.Format = 'LON';
+        RETURN CASE WHEN f.Format = 'LAT' THEN cpr.yz ELSE cpr.xz END;
+    END IF;
+    RETURN round(t.decodedValue::numeric / f.LSB)::bigint;
+END
+$$;
+
+-- The frame built from the mask's pattern with each decoded field put back into its bits.
+CREATE FUNCTION sp_GetEncodingFrame(pMaskID int) RETURNS TABLE (frame bytea) LANGUAGE plpgsql AS $$
+DECLARE
+    b bytea := (SELECT pattern FROM binMask WHERE maskId = pMaskID);
+    r record;
+BEGIN
+    FOR r IN SELECT f, t FROM tempDecodedFields t JOIN binMaskFields f ON f.FieldID = t.fieldId
+             WHERE t.maskId = pMaskID AND coalesce(t.decodedValue, '') <> '' ORDER BY f.StartBit, f.FieldID LOOP
+        b := putBits(b, (r.f).StartBit, (r.f).MaxBits, encodeField(r.f, r.t, b));
+    END LOOP;
+    RETURN QUERY SELECT b;
+END
 $$;
