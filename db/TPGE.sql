@@ -387,11 +387,16 @@ BEGIN
 END
 $$;
 
+-- An address as the listings show it: in hexadecimal when msaddresshexformat is 1.
+CREATE FUNCTION formatAA(aa int) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN sessionInt('msaddresshexformat') = 1 THEN upper(lpad(to_hex(aa), 6, '0')) ELSE aa::text END
+$$;
+
 -- The nine-column listing: AA in hex when msaddresshexformat is 1, TimeStamp in ms relative to the
 -- first kept frame when relativeTime is 1, BackForeColor the mask's highlight, Size in bits.
 CREATE VIEW rcvdListing AS
     SELECT r.SquitterID, t.typeName AS TypeName, m.MaskName,
-           CASE WHEN sessionInt('msaddresshexformat') = 1 THEN upper(lpad(to_hex(r.AA), 6, '0')) ELSE r.AA::text END AS AA,
+           formatAA(r.AA) AS AA,
            r.antenna AS Antenna, upper(encode(r.data, 'hex')) AS Data,
            r.ms - CASE WHEN sessionInt('relativeTime') = 1 THEN (SELECT min(ms) FROM RcvdSquitters) ELSE 0 END AS TimeStamp,
            m.hilite AS BackForeColor, octet_length(r.data) * 8 AS Size, r.ms, r.typeId
@@ -536,11 +541,12 @@ CREATE FUNCTION retrieveUfDfReport(lastIdUfDf int, lastIdUat int)
     ORDER BY 3, 1, 2
 $$;
 
--- Empties the receive tables and the shown mark.
+-- Empties the receive tables (Mode S, UAT, ATE lines) and their shown marks.
 CREATE FUNCTION sp_CleanReceiverTables() RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-    TRUNCATE RcvdSquitters, UAT_receiver;
+    TRUNCATE RcvdSquitters, UAT_receiver, ATE_rcvd;
     UPDATE receiverShown SET lastId = 0;
+    UPDATE ateShown SET lastId = 0;
 END
 $$;
 
@@ -896,4 +902,116 @@ BEGIN
     END LOOP;
     RETURN QUERY SELECT b;
 END
+$$;
+
+-- ATE lines: an AddATEFrame record is byte 0 Mode, 1 Ant, 2 WS, 3 Quad, 4 slot, 5 second-interrogation
+-- flag, 6-7 reply delay (big-endian), 8-10 AA, then the reply frame (none: no reply).
+CREATE TABLE ATE_rcvd (
+    lineId serial PRIMARY KEY,
+    tStamp timestamp NOT NULL DEFAULT clock_timestamp(),
+    Mode int NOT NULL,
+    Ant int NOT NULL,
+    WS int NOT NULL,
+    Quad int NOT NULL,
+    slot int NOT NULL,
+    isSecond int NOT NULL,
+    delay int NOT NULL,
+    AA int NOT NULL,
+    reply bytea
+);
+
+-- The last line that getLastRcvdATELines has shown.
+CREATE TABLE ateShown (lastId int NOT NULL);
+INSERT INTO ateShown (lastId) VALUES (0);
+
+CREATE FUNCTION sp_ATELinesInsertData(pRawData bytea) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ATE_rcvd (Mode, Ant, WS, Quad, slot, isSecond, delay, AA, reply)
+    VALUES (get_byte(pRawData, 0), get_byte(pRawData, 1), get_byte(pRawData, 2), get_byte(pRawData, 3), get_byte(pRawData, 4),
+            get_byte(pRawData, 5), bitsValue(pRawData, 49, 16), bitsValue(pRawData, 65, 24), nullif(substring(pRawData FROM 12), ''::bytea))
+$$;
+
+CREATE VIEW ATE_ContRaw AS
+    SELECT lineId, tStamp, Mode, Ant, WS, Quad, slot, isSecond, delay, AA, reply FROM ATE_rcvd;
+
+CREATE TYPE ateLine AS (Mode int, AA text, WS int, Quad int, Ant int, tStamp timestamp);
+
+-- The lines newest first; with update 1 only those since the previous call.
+CREATE FUNCTION getLastRcvdATELines("update" int) RETURNS SETOF ateLine LANGUAGE plpgsql AS $$
+DECLARE
+    since int := CASE WHEN "update" = 1 THEN (SELECT lastId FROM ateShown) ELSE 0 END;
+    upto int := (SELECT max(lineId) FROM ATE_rcvd);
+BEGIN
+    RETURN QUERY SELECT a.Mode, formatAA(a.AA), a.WS, a.Quad, a.Ant, a.tStamp FROM ATE_rcvd a
+        WHERE a.lineId > since AND a.lineId <= upto ORDER BY a.lineId DESC;
+    UPDATE ateShown SET lastId = upto WHERE upto IS NOT NULL;
+END
+$$;
+
+-- The last cnt lines, oldest first when asc is 1.
+CREATE FUNCTION getLastATEFrames(cnt int, "asc" int) RETURNS SETOF ateLine LANGUAGE sql STABLE AS $$
+    SELECT l.Mode, formatAA(l.AA), l.WS, l.Quad, l.Ant, l.tStamp
+    FROM (SELECT * FROM ATE_rcvd ORDER BY lineId DESC LIMIT cnt) AS l
+    ORDER BY CASE WHEN "asc" = 1 THEN l.lineId ELSE -l.lineId END
+$$;
+
+CREATE FUNCTION getIntRplCnts(mode int) RETURNS TABLE (Mode int, Interrogations int, Replies int) LANGUAGE sql STABLE AS $$
+    SELECT getIntRplCnts.mode, count(*)::int, count(reply)::int FROM ATE_rcvd a WHERE a.Mode = getIntRplCnts.mode
+$$;
+
+CREATE FUNCTION getReplyContent() RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT coalesce((SELECT upper(encode(reply, 'hex')) FROM ATE_rcvd WHERE reply IS NOT NULL ORDER BY lineId DESC LIMIT 1), '')
+$$;
+
+CREATE FUNCTION getReplyDelay(mode int) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT coalesce(round(avg(delay))::int, 0) FROM ATE_rcvd a WHERE a.Mode = getReplyDelay.mode AND a.reply IS NOT NULL
+$$;
+
+CREATE FUNCTION getReplyJitter(mode int) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT coalesce(max(delay) - min(delay), 0) FROM ATE_rcvd a WHERE a.Mode = getReplyJitter.mode AND a.reply IS NOT NULL
+$$;
+
+-- Mean delay, mean and largest absolute deviation from it, of delays; all 0 when there is none.
+CREATE FUNCTION delayFigures(delays int[], OUT rplDelay int, OUT rplJitter int, OUT rplJitterMax int) LANGUAGE sql IMMUTABLE AS $$
+    SELECT coalesce(round(m)::int, 0), coalesce(round(avg(abs(d - m)))::int, 0), coalesce(round(max(abs(d - m)))::int, 0)
+    FROM (SELECT avg(d) AS m FROM unnest(delays) AS d) AS mean LEFT JOIN unnest(delays) AS d ON true
+    GROUP BY m
+$$;
+
+-- Over the last sampleCntPrm replies of first (IsSecond 0) or second (1) interrogations.
+CREATE FUNCTION getReplyDelayDblInt(IsSecond int, sampleCntPrm int, OUT rplDelay int, OUT rplJitter int, OUT rplJitterMax int) LANGUAGE sql STABLE AS $$
+    SELECT * FROM delayFigures(ARRAY(SELECT delay FROM ATE_rcvd a WHERE a.isSecond = getReplyDelayDblInt.IsSecond AND a.reply IS NOT NULL
+                                     ORDER BY a.lineId DESC LIMIT sampleCntPrm))
+$$;
+
+-- Over the last sampleCnt replies in the slot (slot numbers taken modulo slotCnt).
+CREATE FUNCTION getReplyDelay10BitSlot(slot int, slotCnt int, sampleCnt int, OUT rplDelay int, OUT rplJitter int, OUT rplJitterMax int)
+    LANGUAGE sql STABLE AS $$
+    SELECT * FROM delayFigures(ARRAY(SELECT delay FROM ATE_rcvd a WHERE a.slot % slotCnt = getReplyDelay10BitSlot.slot AND a.reply IS NOT NULL
+                                     ORDER BY a.lineId DESC LIMIT sampleCnt))
+$$;
+
+-- The latest reply in the slot: its address, its frame (binary(14), zero-padded) and its delay.
+CREATE FUNCTION getReplyData10BitSlot(slot int, slotcnt int, OUT AA int, OUT Data bytea, OUT delay int) LANGUAGE sql STABLE AS $$
+    SELECT coalesce(a.AA, 0), substring(coalesce(a.reply, ''::bytea) || decode(repeat('00', 14), 'hex') FROM 1 FOR 14), coalesce(a.delay, 0)
+    FROM (SELECT 1) AS one LEFT JOIN LATERAL (SELECT * FROM ATE_rcvd r WHERE r.slot % slotcnt = getReplyData10BitSlot.slot AND r.reply IS NOT NULL
+                                              ORDER BY r.lineId DESC LIMIT 1) AS a ON true
+$$;
+
+-- Replies per interrogation x 100, of first (IsSecond 0) or second (1) interrogations.
+CREATE FUNCTION getReplyPercentDblInt(IsSecond int, OUT rplPercent float8) LANGUAGE sql STABLE AS $$
+    SELECT coalesce(100.0 * count(reply) / nullif(count(*), 0), 0)::float8 FROM ATE_rcvd a WHERE a.isSecond = getReplyPercentDblInt.IsSecond
+$$;
+
+-- DO-317 targets.
+CREATE TABLE DO317Targets (
+    targetId int PRIMARY KEY,
+    data bytea NOT NULL
+);
+
+CREATE FUNCTION sp_GetDO317Targets(pid int, pdata bytea) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO DO317Targets (targetId, data) VALUES (pid, pdata) ON CONFLICT (targetId) DO UPDATE SET data = EXCLUDED.data
+$$;
+
+CREATE FUNCTION sp_GetDO317Data() RETURNS TABLE (data bytea) LANGUAGE sql STABLE AS $$
+    SELECT t.data FROM DO317Targets t ORDER BY t.targetId
 $$;
