@@ -9,7 +9,8 @@ CREATE TABLE sessionVariables (
 INSERT INTO sessionVariables (varName, intValue, floatValue) VALUES
     ('ownLat', 0, 0), ('ownLng', 0, 0), ('ownAlt', 0, 0), ('ownVelNS', 0, 0), ('ownVelEW', 0, 0),
     ('ownVerticalRate', 0, 0), ('ownMSAddress', 0, 0), ('ownHeading', 0, 0), ('DO-260', 0, 0), ('OEM', 0, 0),
-    ('msaddresshexformat', 0, 0), ('relativeTime', 0, 0), ('squitterId2decode', 0, 0), ('forceGray', 0, 0), ('t0', 0, 0);
+    ('msaddresshexformat', 0, 0), ('relativeTime', 0, 0), ('squitterId2decode', 0, 0), ('forceGray', 0, 0), ('t0', 0, 0),
+    ('xpdrTrigger', 0, 0);
 
 CREATE FUNCTION sp_SetSessionVariable(pVarName text, pfloatValue float8) RETURNS void LANGUAGE sql AS $$
     UPDATE sessionVariables SET floatValue = pfloatValue WHERE varName = pVarName
@@ -1014,4 +1015,111 @@ $$;
 
 CREATE FUNCTION sp_GetDO317Data() RETURNS TABLE (data bytea) LANGUAGE sql STABLE AS $$
     SELECT t.data FROM DO317Targets t ORDER BY t.targetId
+$$;
+
+-- Transponder (XPDR) messages: each is the frames of one mask; DefaultSelected is the seeded selection.
+CREATE TABLE Messages (
+    MessageId int PRIMARY KEY,
+    MessageName varchar(50) NOT NULL,
+    Selected int NOT NULL,
+    DefaultSelected int NOT NULL,
+    IsPosition int NOT NULL DEFAULT 0,
+    FPGAIndex int NOT NULL,
+    Defined int NOT NULL DEFAULT 1,
+    RegisterNumber int NOT NULL DEFAULT 0,
+    GroupId int NOT NULL REFERENCES filterGroups (GroupId),
+    maskId int REFERENCES binMask (maskId)
+);
+INSERT INTO Messages (MessageId, MessageName, Selected, DefaultSelected, IsPosition, FPGAIndex, Defined, RegisterNumber, GroupId, maskId) VALUES
+    (1, 'Altitude Reply', 1, 1, 0, 0, 1, 0, 1, 2),
+    (2, 'Identity Reply', 0, 0, 0, 0, 1, 0, 1, 3),
+    (3, 'All-Call Reply', 0, 0, 0, 0, 1, 0, 1, 5),
+    (4, 'Aircraft Identification', 0, 0, 0, 1, 1, 8, 2, 7),
+    (5, 'Airborne Position', 1, 1, 1, 1, 1, 5, 2, 8),
+    (6, 'Airborne Velocity', 0, 0, 0, 1, 1, 9, 2, 9),
+    (7, 'Surface Position', 0, 0, 1, 1, 0, 6, 2, NULL),
+    (8, 'Data Link Capability', 0, 0, 0, 2, 1, 16, 3, 13),
+    (9, 'Comm-B Identification', 0, 0, 0, 2, 1, 32, 3, 14);
+
+CREATE FUNCTION sp_SetXPDRMessages(pTrap int, pMessageID int) RETURNS void LANGUAGE sql AS $$
+    UPDATE Messages SET Selected = pTrap WHERE MessageId = pMessageID
+$$;
+
+CREATE FUNCTION sp_SetXPDRFilterGroup(pTrap int, pgroupID int) RETURNS void LANGUAGE sql AS $$
+    UPDATE filterGroups SET Active = pTrap WHERE GroupId = pgroupID
+$$;
+
+CREATE FUNCTION sp_InitializeMessagesSelected() RETURNS void LANGUAGE sql AS $$
+    UPDATE Messages SET Selected = DefaultSelected
+$$;
+
+CREATE FUNCTION Xpdr_triggerOnOff(On_Off int) RETURNS void LANGUAGE sql AS $$
+    SELECT sp_SetSessionVarInitValue('xpdrTrigger', On_Off)
+$$;
+
+-- The antenna each signal generator uses.
+CREATE TABLE generatorAntenna (
+    gen int PRIMARY KEY,
+    antenna int NOT NULL
+);
+
+CREATE FUNCTION sp_SetGenToAntenna(pGen int, pAntenna int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO generatorAntenna (gen, antenna) VALUES (pGen, pAntenna) ON CONFLICT (gen) DO UPDATE SET antenna = EXCLUDED.antenna
+$$;
+
+-- The transponder's squitters: the received frames of the selected messages of the last second.
+CREATE TABLE XpdrSquitters (
+    SquitterID int PRIMARY KEY,
+    MessageId int NOT NULL,
+    ms bigint NOT NULL,
+    data bytea NOT NULL
+);
+
+CREATE FUNCTION sp_ExtractXpdrSquitters() RETURNS void LANGUAGE sql AS $$
+    INSERT INTO XpdrSquitters (SquitterID, MessageId, ms, data)
+        SELECT r.SquitterID, m.MessageId, r.ms, r.data
+        FROM RcvdSquitters r JOIN Messages m ON m.maskId = r.maskId
+        WHERE m.Selected = 1 AND m.Defined = 1 AND r.ms >= nowMs() - 1000
+    ON CONFLICT (SquitterID) DO NOTHING
+$$;
+
+CREATE FUNCTION sp_DeleteOldXpdrSquitters() RETURNS void LANGUAGE sql AS $$
+    DELETE FROM XpdrSquitters WHERE ms < nowMs() - 1000
+$$;
+
+-- For each selected message, its frames per second: those of the last second in XpdrSquitters.
+CREATE FUNCTION XPDR_GetRates_Data() RETURNS TABLE (MessageId int, MessageName varchar, Rate int) LANGUAGE sql STABLE AS $$
+    SELECT m.MessageId, m.MessageName, count(x.SquitterID)::int
+    FROM Messages m LEFT JOIN XpdrSquitters x ON x.MessageId = m.MessageId AND x.ms >= nowMs() - 1000
+    WHERE m.Selected = 1 AND m.Defined = 1
+    GROUP BY m.MessageId, m.MessageName
+    ORDER BY m.MessageId
+$$;
+
+-- DME channels 17X-59Y and 70X-126Y paired with VOR 108.00-117.95 MHz.
+CREATE TABLE DMEChannels (
+    Channel varchar(4) PRIMARY KEY,
+    VOR float8 NOT NULL
+);
+INSERT INTO DMEChannels (Channel, VOR)
+    SELECT n || xy, round(CASE WHEN n <= 59 THEN 108.00 + (n - 17) * 0.1 ELSE 112.30 + (n - 70) * 0.1 END
+                          + CASE WHEN xy = 'Y' THEN 0.05 ELSE 0 END, 2)::float8
+    FROM generate_series(17, 126) AS n, unnest(ARRAY['X', 'Y']) AS xy
+    WHERE n <= 59 OR n >= 70;
+
+-- Generator power correction for each target attenuation: attenuator code, path and power.
+CREATE TABLE powerCorrection (
+    targetAtt int PRIMARY KEY,
+    code int NOT NULL,
+    path int NOT NULL,
+    pwr int NOT NULL
+);
+INSERT INTO powerCorrection (targetAtt, code, path, pwr) VALUES
+    (0, 0, 1, 0), (10, 40, 1, -10), (20, 80, 1, -20), (30, 120, 2, -30), (40, 160, 2, -40), (50, 200, 3, -50), (60, 240, 3, -60);
+
+-- Runs the string it is given as SQL in this database.
+CREATE FUNCTION Cal_execStr(data text) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    EXECUTE data;
+END
 $$;
