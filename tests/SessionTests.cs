@@ -22,6 +22,9 @@ namespace TPGEContainers.Tests
             container.SetDO260(2);
             container.SetOEMSelected(3);
             container.SetMsAddressHexFormat(1);
+            container.SetForceGray(1);
+            container.SetSquitterID(42);
+            container.SetITStampCorrection(250);
 
             Assert.Equal(48.3538, container.GetOwnLatitude());
             Assert.Equal(-11.7861, container.GetOwnLongitude());
@@ -34,6 +37,9 @@ namespace TPGEContainers.Tests
             Assert.Equal(2, container.GetDO260());
             Assert.Equal(3, container.GetOEMSelected());
             Assert.Equal(1, container.GetMsAddressHexFormat());
+            Assert.Equal(1, Database.Scalar("SELECT intValue FROM sessionVariables WHERE varName = 'forceGray'"));
+            Assert.Equal(42, Database.Scalar("SELECT intValue FROM sessionVariables WHERE varName = 'squitterId2decode'"));
+            Assert.Equal(250, Database.Scalar("SELECT intValue FROM sessionVariables WHERE varName = 't0'"));
 
             container.SetMsAddressHexFormat(0);
             Assert.Equal(0, container.GetMsAddressHexFormat());

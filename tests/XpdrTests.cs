@@ -1,5 +1,4 @@
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using TPGEContainers;
 using Xunit;
@@ -21,15 +20,6 @@ namespace TPGEContainers.Tests
         private static int[] Ids(DataTable table)
         {
             return table.Rows.Cast<DataRow>().Select(r => (int)r[0]).ToArray();
-        }
-
-        private object Query(string sql)
-        {
-            using (SqlConnection cnn = new SqlConnection(container.Connectionstring))
-            {
-                cnn.Open();
-                return new SqlCommand(sql, cnn).ExecuteScalar();
-            }
         }
 
         [Fact]
@@ -55,8 +45,8 @@ namespace TPGEContainers.Tests
 
             container.SetXPDRTrigger(1);
             container.SetGenAntenna(2, 3);
-            Assert.Equal(1, Query("SELECT intValue FROM sessionVariables WHERE varName = 'xpdrTrigger'"));
-            Assert.Equal(3, Query("SELECT antenna FROM generatorAntenna WHERE gen = 2"));
+            Assert.Equal(1, Database.Scalar("SELECT intValue FROM sessionVariables WHERE varName = 'xpdrTrigger'"));
+            Assert.Equal(3, Database.Scalar("SELECT antenna FROM generatorAntenna WHERE gen = 2"));
 
             container.InitializeMessagesSelected();
             Assert.Equal(new[] { 1, 5 }, Ids(container.GetXPDRMessageSelected(null, null)));
