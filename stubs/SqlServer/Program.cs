@@ -22,7 +22,7 @@ namespace SqlServerStandIn
 
         public static void Main(string[] args)
         {
-            string root = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..");
+            string root = args.Length > 0 ? args[0] : Directory.GetCurrentDirectory();
             string here = Path.Combine(root, "stubs", "SqlServer");
             var csb = new NpgsqlConnectionStringBuilder
             {
@@ -466,9 +466,6 @@ namespace SqlServerStandIn
                         {
                             if (reader.FieldCount == 0 || reader.GetDataTypeName(0) == "void")
                             {
-                                while (reader.Read())
-                                {
-                                }
                                 continue;
                             }
                             if (outputs != null && outputs.Count > 0)
@@ -476,9 +473,6 @@ namespace SqlServerStandIn
                                 if (reader.Read())
                                 {
                                     ReturnValues(w, reader, outputs);
-                                }
-                                while (reader.Read())
-                                {
                                 }
                                 continue;
                             }
