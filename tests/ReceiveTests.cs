@@ -18,7 +18,7 @@ namespace TPGEContainers.Tests
             Reset(container);
         }
 
-        public static void Reset(TPGEContainer container)
+        internal static void Reset(TPGEContainer container)
         {
             container.TruncateRcvdTables();
             container.SetTrapMask(1);
@@ -28,7 +28,7 @@ namespace TPGEContainers.Tests
             container.SetMsAddressHexFormat(0);
         }
 
-        public static void Add(TPGEContainer container, int antenna, string frame)
+        internal static void Add(TPGEContainer container, int antenna, string frame)
         {
             container.AddRcvdSquitter(new[] { (byte)antenna }.Concat(System.Convert.FromHexString(frame)).ToArray());
         }

@@ -112,18 +112,16 @@ namespace SqlServerStandIn
                     session.Loop();
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is EndOfStreamException || ex is SocketException)
+            catch (Exception ex)
             {
+                if (!(ex is IOException || ex is SocketException))
+                {
+                    Console.Error.WriteLine("connection closed: " + ex.Message);
+                }
             }
         }
 
         private enum Kind { Int2, Int4, Int8, Float, Bit, Text, Binary, DateTime }
-
-        private sealed class Column
-        {
-            public string Name;
-            public Kind Kind;
-        }
 
         private sealed class Param
         {
@@ -504,24 +502,24 @@ namespace SqlServerStandIn
 
             private static void Rows(BinaryWriter w, NpgsqlDataReader reader, byte done)
             {
-                var columns = new Column[reader.FieldCount];
+                var kinds = new Kind[reader.FieldCount];
                 w.Write((byte)0x81);
-                w.Write((ushort)columns.Length);
-                for (int i = 0; i < columns.Length; i++)
+                w.Write((ushort)kinds.Length);
+                for (int i = 0; i < kinds.Length; i++)
                 {
-                    columns[i] = new Column { Name = reader.GetName(i), Kind = KindOf(reader.GetFieldType(i)) };
+                    kinds[i] = KindOf(reader.GetFieldType(i));
                     w.Write(0);
                     w.Write((ushort)0x0001);
-                    TypeInfo(w, columns[i].Kind);
-                    w.Write(Chars(columns[i].Name));
+                    TypeInfo(w, kinds[i]);
+                    w.Write(Chars(reader.GetName(i)));
                 }
                 long count = 0;
                 while (reader.Read())
                 {
                     w.Write((byte)0xD1);
-                    for (int i = 0; i < columns.Length; i++)
+                    for (int i = 0; i < kinds.Length; i++)
                     {
-                        Value(w, columns[i].Kind, reader.IsDBNull(i) ? null : reader.GetValue(i));
+                        Value(w, kinds[i], reader.IsDBNull(i) ? null : reader.GetValue(i));
                     }
                     count++;
                 }
