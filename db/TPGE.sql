@@ -807,15 +807,16 @@ CREATE FUNCTION decodeFrameFromRaw(dataPrm bytea, dataPrmref bytea, maskID int) 
     WHERE NOT EXISTS (SELECT 1 FROM binMaskFields f WHERE f.maskId = decodeFrameFromRaw.maskID AND f.Format = 'LAT')
 $$;
 
--- The fields that lie within fromBitPos .. toBitPos.
-CREATE FUNCTION decodeFrameForMaskId(maskID int, data bytea, fromBitPos int DEFAULT 1, toBitPos int DEFAULT 1000) RETURNS SETOF fieldsL17 LANGUAGE sql AS $$
-    SELECT * FROM decodeMaskFields(maskID, data) d WHERE d.StartBit >= fromBitPos AND d.StartBit + d.MaxBits - 1 <= toBitPos
-$$;
-
--- The same, the position from this frame's CPR values and the partner's (the other format).
+-- The fields that lie within fromBitPos .. toBitPos, the position from this frame's CPR values and the
+-- partner's (the other format).
 CREATE FUNCTION sp_decodeFrameForMaskId(maskID int, data bytea, vlatpartner int, vlongpartner int, fromBitPos int DEFAULT 1, toBitPos int DEFAULT 1000)
     RETURNS SETOF fieldsL17 LANGUAGE sql AS $$
     SELECT * FROM decodeMaskFields(maskID, data, vlatpartner, vlongpartner) d WHERE d.StartBit >= fromBitPos AND d.StartBit + d.MaxBits - 1 <= toBitPos
+$$;
+
+-- The same without a partner: the CPR values as they are.
+CREATE FUNCTION decodeFrameForMaskId(maskID int, data bytea, fromBitPos int DEFAULT 1, toBitPos int DEFAULT 1000) RETURNS SETOF fieldsL17 LANGUAGE sql AS $$
+    SELECT * FROM sp_decodeFrameForMaskId(maskID, data, NULL, NULL, fromBitPos, toBitPos)
 $$;
 
 -- The raw value of the mask's field that starts at startBit.
