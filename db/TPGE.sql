@@ -400,7 +400,7 @@ CREATE VIEW rcvdListing AS
            formatAA(r.AA) AS AA,
            r.antenna AS Antenna, upper(encode(r.data, 'hex')) AS Data,
            r.ms - CASE WHEN sessionInt('relativeTime') = 1 THEN (SELECT min(ms) FROM RcvdSquitters) ELSE 0 END AS TimeStamp,
-           m.hilite AS BackForeColor, octet_length(r.data) * 8 AS Size, r.ms, r.typeId
+           m.hilite AS BackForeColor, octet_length(r.data) * 8 AS Size, r.ms
     FROM RcvdSquitters r JOIN binMask m ON m.maskId = r.maskId JOIN bin_frameTypes t ON t.typeId = r.typeId;
 
 -- The latest frame of each address and mask, newest first.
