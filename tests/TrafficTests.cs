@@ -18,6 +18,7 @@ namespace TPGEContainers.Tests
             ReceiveTests.Add(container, 1, ReceiveTests.Identity);
             ReceiveTests.Add(container, 2, ReceiveTests.AllCall);
             ReceiveTests.Add(container, 2, ReceiveTests.Position);
+            System.Threading.Thread.Sleep(20);
             container.AddRcvdUAT(new byte[18]);
 
             DataTable counts = container.GetSquitterCount(60000);
