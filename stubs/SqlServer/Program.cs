@@ -77,7 +77,7 @@ namespace SqlServerStandIn
             return new NpgsqlConnectionStringBuilder(pgBase) { Database = database }.ConnectionString;
         }
 
-        // SQL Browser: answers an instance query with the TCP port.
+        // SQL Browser: answers an instance query with the TCP port; a query for one instance only when it names SQLEXPRESS.
         private static void Browser()
         {
             using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1434)))
@@ -87,6 +87,10 @@ namespace SqlServerStandIn
                     IPEndPoint from = null;
                     byte[] req = udp.Receive(ref from);
                     if (req.Length == 0 || req[0] < 2 || req[0] > 4)
+                    {
+                        continue;
+                    }
+                    if (req[0] == 4 && !string.Equals(Encoding.ASCII.GetString(req, 1, req.Length - 1).TrimEnd('\0'), "SQLEXPRESS", StringComparison.OrdinalIgnoreCase))
                     {
                         continue;
                     }
