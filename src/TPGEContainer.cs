@@ -3503,7 +3503,7 @@ namespace TPGEContainers
             try
             {
 
-                SqlConnection myConnection = new SqlConnection(Connectionstring);
+                using (SqlConnection myConnection = new SqlConnection(Connectionstring))
                 using (SqlCommand myCommand = new SqlCommand("dbo.getReplyDelayDblInt", myConnection))
                 {
                     myCommand.CommandType = CommandType.StoredProcedure;
@@ -3648,7 +3648,7 @@ namespace TPGEContainers
             try
             {
 
-                SqlConnection myConnection = new SqlConnection(Connectionstring);
+                using (SqlConnection myConnection = new SqlConnection(Connectionstring))
                 using (SqlCommand myCommand = new SqlCommand("dbo.getReplyDelay10BitSlot", myConnection))
                 {
                     myCommand.CommandType = CommandType.StoredProcedure;
@@ -3796,7 +3796,7 @@ namespace TPGEContainers
             try
             {
 
-                SqlConnection myConnection = new SqlConnection(Connectionstring);
+                using (SqlConnection myConnection = new SqlConnection(Connectionstring))
                 using (SqlCommand myCommand = new SqlCommand("dbo.getReplyData10BitSlot", myConnection))
                 {
                     myCommand.CommandType = CommandType.StoredProcedure;
@@ -3876,7 +3876,7 @@ namespace TPGEContainers
             try
             {
 
-                SqlConnection myConnection = new SqlConnection(Connectionstring);
+                using (SqlConnection myConnection = new SqlConnection(Connectionstring))
                 using (SqlCommand myCommand = new SqlCommand("dbo.getReplyPercentDblInt", myConnection))
                 {
                     myCommand.CommandType = CommandType.StoredProcedure;
