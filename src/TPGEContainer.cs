@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
+using System.Globalization;
 
 namespace TPGEContainers
 {
@@ -119,7 +120,7 @@ namespace TPGEContainers
 
             try
             {
-                string sqlCommand = "SELECT Channel FROM DMEChannels WHERE VOR = " + value;
+                string sqlCommand = "SELECT Channel FROM DMEChannels WHERE VOR = " + value.ToString(CultureInfo.InvariantCulture);
 
                 using (SqlConnection cnn = new SqlConnection(Connectionstring))
                 {
@@ -2915,7 +2916,7 @@ namespace TPGEContainers
                     myCommand.Parameters.Add(param2);
 
                     param1.Value = ifieldID;
-                    param2.Value = (dValue.ToString().Length > 1) ? dValue.ToString().Trim() : dValue.ToString();
+                    param2.Value = (dValue.ToString(CultureInfo.InvariantCulture).Length > 1) ? dValue.ToString(CultureInfo.InvariantCulture).Trim() : dValue.ToString(CultureInfo.InvariantCulture);
                     myCommand.ExecuteNonQuery();
                 }
             }
@@ -2975,7 +2976,7 @@ namespace TPGEContainers
                     myCommand.Parameters.Add(param2);
 
                     param1.Value = startbit;
-                    param2.Value = (dValue.ToString().Length > 1) ? dValue.ToString().Trim() : dValue.ToString();
+                    param2.Value = (dValue.ToString(CultureInfo.InvariantCulture).Length > 1) ? dValue.ToString(CultureInfo.InvariantCulture).Trim() : dValue.ToString(CultureInfo.InvariantCulture);
                     myCommand.ExecuteNonQuery();
                 }
             }
@@ -5603,7 +5604,7 @@ namespace TPGEContainers
                 sqlCommand = sqlCommand + genMax.ToString() + " and pwr = ";
                 sqlCommand = sqlCommand + powermax.ToString() + "), ";
                 sqlCommand = sqlCommand + frq.ToString() + ", ";
-                sqlCommand = sqlCommand + power.ToString() + ")";
+                sqlCommand = sqlCommand + power.ToString(CultureInfo.InvariantCulture) + ")";
 
 
 
@@ -5638,7 +5639,7 @@ namespace TPGEContainers
                 sqlCommand = sqlCommand + gen.ToString() + ", ";
                 sqlCommand = sqlCommand + sw.ToString() + ", ";
                 sqlCommand = sqlCommand + frq.ToString() + ", ";
-                sqlCommand = sqlCommand + power.ToString() + ")";
+                sqlCommand = sqlCommand + power.ToString(CultureInfo.InvariantCulture) + ")";
 
                 using (SqlConnection cnn = new SqlConnection(CalConnectionString))
                 {
