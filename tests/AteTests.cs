@@ -60,7 +60,7 @@ namespace TPGEContainers.Tests
             Assert.Equal((160, 50, 50), (delay, jitter, jitterMax));
             Assert.True(container.getReplyDataSlot(1, 4, out int aa, out byte[] data));
             Assert.Equal(0x4840D6, aa);
-            Assert.Equal(SecondReply + new string('0', 14), Frames.Hex(data));
+            Assert.Equal(SecondReply + new string('0', 14), System.Convert.ToHexString(data));
             Assert.True(container.getReplyPercentDblInt(0, out double percent));
             Assert.Equal(80.0, percent);
 

@@ -1,5 +1,3 @@
-using System;
-
 namespace TPGEContainers.Tests
 {
     // Builds Mode S frames bit by bit (bit 1 the most significant bit of byte 0).
@@ -20,11 +18,6 @@ namespace TPGEContainers.Tests
                 }
             }
             return frame;
-        }
-
-        public static string Hex(byte[] data)
-        {
-            return Convert.ToHexString(data);
         }
     }
 }
