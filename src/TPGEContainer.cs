@@ -166,7 +166,7 @@ namespace TPGEContainers
                 string error = ex.Message;
             }
 
-            return ((double)vor);
+            return (vor);
         }
 
 
@@ -2125,7 +2125,7 @@ namespace TPGEContainers
                 string error = ex.Message;
             }
 
-            return ((double)value);
+            return (value);
         }
 
         public void TruncateRcvdTable()
@@ -4662,10 +4662,10 @@ namespace TPGEContainers
                     CommandText = "retrieveUfDfReport"
                 };
 
-                SqlParameter param1 = new SqlParameter("@lastIdUfDf", (int)lastufdfId);
+                SqlParameter param1 = new SqlParameter("@lastIdUfDf", lastufdfId);
                 myCommand.Parameters.Add(param1);
 
-                SqlParameter param2 = new SqlParameter("@lastIdUat", (int)lastuatid);
+                SqlParameter param2 = new SqlParameter("@lastIdUat", lastuatid);
                 myCommand.Parameters.Add(param2);
 
 
@@ -4883,7 +4883,7 @@ namespace TPGEContainers
                     myCommand.Connection = cnn;
                     myCommand.CommandType = CommandType.StoredProcedure;
                     myCommand.CommandText = "Xpdr_triggerOnOff";
-                    SqlParameter param2 = new SqlParameter("On_Off", (int)value);
+                    SqlParameter param2 = new SqlParameter("On_Off", value);
                     myCommand.Parameters.Add(param2);
                     myCommand.ExecuteScalar();
 
@@ -5229,11 +5229,11 @@ namespace TPGEContainers
                         CommandType = CommandType.StoredProcedure,
                         CommandText = "TS_getPowerTable"
                     };
-                    SqlParameter param1 = new SqlParameter("freq", (int)freq);
+                    SqlParameter param1 = new SqlParameter("freq", freq);
                     myCommand.Parameters.Add(param1);
-                    SqlParameter param2 = new SqlParameter("topBot", (int)topbot);
+                    SqlParameter param2 = new SqlParameter("topBot", topbot);
                     myCommand.Parameters.Add(param2);
-                    SqlParameter param3 = new SqlParameter("port", (int)port);
+                    SqlParameter param3 = new SqlParameter("port", port);
                     myCommand.Parameters.Add(param3);
 
 
@@ -5282,9 +5282,9 @@ namespace TPGEContainers
                         CommandText = "TS_getPowerTable"
                     };
 
-                    SqlParameter param2 = new SqlParameter("topBot", (int)topbot);
+                    SqlParameter param2 = new SqlParameter("topBot", topbot);
                     myCommand.Parameters.Add(param2);
-                    SqlParameter param3 = new SqlParameter("port", (int)port);
+                    SqlParameter param3 = new SqlParameter("port", port);
                     myCommand.Parameters.Add(param3);
 
                     SqlDataReader myReader = myCommand.ExecuteReader();
