@@ -3603,28 +3603,28 @@ namespace TPGEContainers
                 int L_rplJitter = -1;
                 int L_rplDelayLong = -1;
                 int L_rplJitterLong = -1;
-                int K_rplJitterMax = -1;
-                int K_rplJitterMaxLong = -1;
+                int L_rplJitterMax = -1;
+                int L_rplJitterMaxLong = -1;
 
                 bool retL = getReplyDelayDblInt(IsSecond, sampleCntPrm1,
-                                               out L_rplDelay, out L_rplJitter, out K_rplJitterMax);
+                                               out L_rplDelay, out L_rplJitter, out L_rplJitterMax);
 
                 if (retL)
                 {
                     retL = getReplyDelayDblInt(IsSecond, sampleCntPrm2,
-                                               out L_rplDelayLong, out L_rplJitterLong, out K_rplJitterMaxLong);
+                                               out L_rplDelayLong, out L_rplJitterLong, out L_rplJitterMaxLong);
 
                     if (sampleCntPrmRD > sampleCntPrmJT)
                     {
                         rplDelay = (L_rplDelay * sampleCntPrm1 + L_rplDelayLong * sampleCntPrm2) / (sampleCntPrm1 + sampleCntPrm2);
                         rplJitter = L_rplJitterLong;
-                        rplJitterMax = K_rplJitterMaxLong;
+                        rplJitterMax = L_rplJitterMaxLong;
                     }
                     else
                     {
                         rplDelay = L_rplDelayLong;
                         rplJitter = (L_rplJitter * sampleCntPrm1 + L_rplJitterLong * sampleCntPrm2) / (sampleCntPrm1 + sampleCntPrm2);
-                        rplJitterMax = K_rplJitterMax > K_rplJitterMaxLong ? K_rplJitterMax : K_rplJitterMaxLong;
+                        rplJitterMax = L_rplJitterMax > L_rplJitterMaxLong ? L_rplJitterMax : L_rplJitterMaxLong;
                     }
                 }
                 else
@@ -3748,23 +3748,23 @@ namespace TPGEContainers
                 int L_rplJitter = -1;
                 int L_rplDelayLong = -1;
                 int L_rplJitterLong = -1;
-                int K_rplJitterMax = -1;
-                int K_rplJitterMaxLong = -1;
+                int L_rplJitterMax = -1;
+                int L_rplJitterMaxLong = -1;
 
                 bool retL = getReplyDelaySlot(slot, slotcnt, sampleCntPrm1,
-                                               out L_rplDelay, out L_rplJitter, out K_rplJitterMax);
+                                               out L_rplDelay, out L_rplJitter, out L_rplJitterMax);
 
                 if (retL)
                 {
 
                     retL = getReplyDelaySlot(slot, slotcnt, sampleCntPrm2,
-                                               out L_rplDelayLong, out L_rplJitterLong, out K_rplJitterMaxLong);
+                                               out L_rplDelayLong, out L_rplJitterLong, out L_rplJitterMaxLong);
 
                     if (sampleCntPrmRD > sampleCntPrmJT)
                     {
                         rplDelay = (L_rplDelay * sampleCntPrm1 + L_rplDelayLong * sampleCntPrm2) / (sampleCntPrm1 + sampleCntPrm2);
                         rplJitter = L_rplJitterLong;
-                        rplJitterMax = K_rplJitterMaxLong;
+                        rplJitterMax = L_rplJitterMaxLong;
                         if (rplDelay == 0 && rplJitter == 0 && rplJitterMax == 0) //too much
                         {
                             retL = false;
@@ -3774,7 +3774,7 @@ namespace TPGEContainers
                     {
                         rplDelay = L_rplDelayLong;
                         rplJitter = (L_rplJitter * sampleCntPrm1 + L_rplJitterLong * sampleCntPrm2) / (sampleCntPrm1 + sampleCntPrm2);
-                        rplJitterMax = K_rplJitterMax > K_rplJitterMaxLong ? K_rplJitterMax : K_rplJitterMaxLong;
+                        rplJitterMax = L_rplJitterMax > L_rplJitterMaxLong ? L_rplJitterMax : L_rplJitterMaxLong;
                     }
                 }
                 else
